@@ -1,0 +1,108 @@
+using System;
+using System.Windows.Input;
+using IlRifiutologo.Data;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace IlRifiutologo
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CreditsPage : ContentPage
+    {
+        private ICommand _openUrlCommand;
+        public ICommand OpenUrlCommand => _openUrlCommand ?? (_openUrlCommand = new Command(async url =>
+        {
+            await App.GoToUrl((string) url);
+        }));
+
+        public string AziendaLogo
+        {
+            get
+            {
+                // All four Azienda properties switch on the same id, so a new operator needs a
+                // case in each one. Any id without a case throws from the getter when the page
+                // binds.
+                switch (DataManager.UserData.Comune.Azienda.Id)
+                {
+                    case GestoreServizi.AAA:
+                        return "logo_aaa";
+                    case GestoreServizi.TORBETRO:
+                        return "logo_gruppohera";
+                    case GestoreServizi.MMS:
+                        return "logo_mms";
+                    default:
+                        throw new ArgumentException("Azienda non trovata");
+                }
+            }
+        }
+
+        public string AziendaNome
+        {
+            get
+            {
+                switch (DataManager.UserData.Comune.Azienda.Id)
+                {
+                    case GestoreServizi.AAA:
+                        return "Ambiente Beta S.p.A.";
+                    case GestoreServizi.TORBETRO:
+                        return "Ambiente Alfa S.p.A.";
+                    case GestoreServizi.MMS:
+                        return "Ambiente Gamma S.p.A.";
+                    default:
+                        throw new ArgumentException("Azienda non trovata");
+                }
+            }
+        }
+
+        public string AziendaIndirizzo
+        {
+            get
+            {
+                switch (DataManager.UserData.Comune.Azienda.Id)
+                {
+                    case GestoreServizi.AAA:
+                        return "Via Esempio 2 - 00002 Città Beta";
+                    case GestoreServizi.TORBETRO:
+                        return "Via Esempio 1 - 00001 Città Alfa";
+                    case GestoreServizi.MMS:
+                        return "Via Esempio 3 - 00003 Città Gamma";
+                    default:
+                        throw new ArgumentException("Azienda non trovata");
+                }
+            }
+        }
+
+        public string AziendaUrl
+        {
+            get
+            {
+                switch (DataManager.UserData.Comune.Azienda.Id)
+                {
+                    case GestoreServizi.AAA:
+                        return "www.ambiente-beta.example";
+                    case GestoreServizi.TORBETRO:
+                        return "www.ambiente-alfa.example";
+                    case GestoreServizi.MMS:
+                        return "www.ambiente-gamma.example";
+                    default:
+                        throw new ArgumentException("Azienda non trovata");
+                }
+            }
+        }
+
+        public string UrlQuaratec => "www.sviluppatore.example";
+
+        public string UrlQualetor => "www.app-partner.example";
+
+        public string Version => $"Versione: {AppInfo.VersionString} - Build: {AppInfo.BuildString} - AppID: {App.ApplicationId}";
+
+        public CreditsPage()
+        {
+            InitializeComponent();
+            // The XAML's compiled bindings expect this page as the context. No property raises
+            // change notifications, so each value is read only when the binding is applied.
+            BindingContext = this;
+        }
+    }
+}

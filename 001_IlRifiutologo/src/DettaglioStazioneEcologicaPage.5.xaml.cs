@@ -1,0 +1,474 @@
+namespace IlRifiutologo {
+    using System;
+    using System.IO;
+    using System.Windows;
+    using System.Resources;
+    using System.Reflection.Emit;
+    using System.Diagnostics.CodeAnalysis;
+    using Xamarin.Forms;
+    using Xamarin.Forms.Xaml;
+    
+    
+    public partial class DettaglioStazioneEcologicaPage : Xamarin.Forms.ContentPage {
+        
+        private sealed partial class fh {
+
+            /// <summary>
+            /// Getter for a typed binding. The bool reports whether a value was actually read: a
+            /// null source gives (null, false), so the binding can tell "no source" apart from a
+            /// source whose DescrizioneApertura is null.
+            /// </summary>
+            private static (string, bool) bog(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.DescrizioneApertura, true);
+            }
+
+            /// <summary>
+            /// Setter for a two-way binding. A null source is ignored rather than throwing, so
+            /// writing back while the binding context is being cleared does nothing.
+            /// </summary>
+            private static void boh(global::IlRifiutologo.GiorniApertura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                    if (targetObject != null) targetObject.DescrizioneApertura = (string)s;
+                    else return;
+                }
+            }
+
+            /// <summary>
+            /// Source-chain step for the binding: returns the object whose change notifications the
+            /// binding listens to. Here that is the GiorniApertura itself, because the bound
+            /// property sits directly on it.
+            /// </summary>
+            private static object boi(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            /// <summary>
+            /// Reads the Monday colour. The colour getters have no matching setter, so these
+            /// bindings only flow from the object to the view; a null source yields the default
+            /// Color with false.
+            /// </summary>
+            private static (global::Xamarin.Forms.Color, bool) boj(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (targetObject.LunediColor, true);
+            }
+
+            private static object bok(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            /// <summary>
+            /// Each weekday colour has its own getter of the same shape; only the property read
+            /// differs. Keep the pairing of getter and source step when adding or renaming a day.
+            /// </summary>
+            private static (global::Xamarin.Forms.Color, bool) bol(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (targetObject.MartediColor, true);
+            }
+
+            private static object bom(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (global::Xamarin.Forms.Color, bool) bon(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (targetObject.MercolediColor, true);
+            }
+
+            private static object boo(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (global::Xamarin.Forms.Color, bool) bop(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (targetObject.GiovediColor, true);
+            }
+
+            private static object boq(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (global::Xamarin.Forms.Color, bool) bor(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (targetObject.VenerdiColor, true);
+            }
+
+            private static object bos(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (global::Xamarin.Forms.Color, bool) bot(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (targetObject.SabatoColor, true);
+            }
+
+            private static object bou(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (global::Xamarin.Forms.Color, bool) bov(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (targetObject.DomenicaColor, true);
+            }
+
+            private static object bow(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            /// <summary>
+            /// Reads the Monday opening text. This and the other weekday text getters pair with a
+            /// setter, so those labels or fields can write back into GiorniApertura.
+            /// </summary>
+            private static (string, bool) box(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.Lunedi, true);
+            }
+
+            /// <summary>
+            /// Writes the Monday text back. The cast to string is a no-op for the declared
+            /// parameter type; a null source leaves nothing changed.
+            /// </summary>
+            private static void boy(global::IlRifiutologo.GiorniApertura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                    if (targetObject != null) targetObject.Lunedi = (string)s;
+                    else return;
+                }
+            }
+
+            private static object boz(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (string, bool) bpa(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.Martedi, true);
+            }
+
+            private static void bpb(global::IlRifiutologo.GiorniApertura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                    if (targetObject != null) targetObject.Martedi = (string)s;
+                    else return;
+                }
+            }
+
+            private static object bpc(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (string, bool) bpd(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.Mercoledi, true);
+            }
+
+            private static void bpe(global::IlRifiutologo.GiorniApertura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                    if (targetObject != null) targetObject.Mercoledi = (string)s;
+                    else return;
+                }
+            }
+
+            private static object bpf(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (string, bool) bpg(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.Giovedi, true);
+            }
+
+            private static void bph(global::IlRifiutologo.GiorniApertura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                    if (targetObject != null) targetObject.Giovedi = (string)s;
+                    else return;
+                }
+            }
+
+            private static object bpi(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (string, bool) bpj(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.Venerdi, true);
+            }
+
+            private static void bpk(global::IlRifiutologo.GiorniApertura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                    if (targetObject != null) targetObject.Venerdi = (string)s;
+                    else return;
+                }
+            }
+
+            private static object bpl(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (string, bool) bpm(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.Sabato, true);
+            }
+
+            private static void bpn(global::IlRifiutologo.GiorniApertura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                    if (targetObject != null) targetObject.Sabato = (string)s;
+                    else return;
+                }
+            }
+
+            private static object bpo(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (string, bool) bpp(global::IlRifiutologo.GiorniApertura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.Domenica, true);
+            }
+
+            private static void bpq(global::IlRifiutologo.GiorniApertura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
+                    if (targetObject != null) targetObject.Domenica = (string)s;
+                    else return;
+                }
+            }
+
+            private static object bpr(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+        }
+
+        /// <summary>
+        /// Builds one row of the closing-days list: a horizontal StackLayout with a bold date label
+        /// followed by a description label, both bound to a GiorniChiusura item.
+        /// </summary>
+        private sealed class fi {
+            /// <summary>
+            /// parentValues and root are set by the page before LoadDataTemplate runs; the template
+            /// body shown here does not read them.
+            /// </summary>
+            internal object[] parentValues;
+            internal DettaglioStazioneEcologicaPage root;
+            public fi() {
+            }
+            /// <summary>
+            /// Called once per list item. Each call creates fresh controls and a new name scope, so
+            /// rows share no view instances.
+            /// </summary>
+            internal object LoadDataTemplate() {
+            #pragma warning disable
+                var bindingExtension = new global::Xamarin.Forms.Xaml.BindingExtension();
+                global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(bindingExtension, new System.Uri(@"Pages/DettaglioStazioneEcologicaPage.xaml", System.UriKind.Relative), 307, 53);
+                var instance = new global::Xamarin.Forms.Label();
+                global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(instance, new System.Uri(@"Pages/DettaglioStazioneEcologicaPage.xaml", System.UriKind.Relative), 304, 50);
+                var bindingExtension_1 = new global::Xamarin.Forms.Xaml.BindingExtension();
+                global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(bindingExtension_1, new System.Uri(@"Pages/DettaglioStazioneEcologicaPage.xaml", System.UriKind.Relative), 311, 53);
+                var instance_1 = new global::Xamarin.Forms.Label();
+                global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(instance_1, new System.Uri(@"Pages/DettaglioStazioneEcologicaPage.xaml", System.UriKind.Relative), 309, 50);
+                var instance_2 = new global::Xamarin.Forms.StackLayout();
+                global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(instance_2, new System.Uri(@"Pages/DettaglioStazioneEcologicaPage.xaml", System.UriKind.Relative), 303, 46);
+                // Each row gets its own name scope so names inside the template cannot collide
+                // with names on the page or in other rows.
+                var namescope = new global::Xamarin.Forms.Internals.NameScope();
+                global::Xamarin.Forms.Internals.NameScope.SetNameScope(instance_2, namescope);
+                instance_2.SetValue(global::Xamarin.Forms.StackLayout.OrientationProperty, global::Xamarin.Forms.StackOrientation.Horizontal);
+                // Only the date label is bold; both labels use size 15 and the same text colour,
+                // so the date stands out by weight alone.
+                instance.SetValue(global::Xamarin.Forms.Label.FontAttributesProperty, new global::Xamarin.Forms.FontAttributesConverter().ConvertFromInvariantString("Bold"));
+                instance.SetValue(global::Xamarin.Forms.Label.FontSizeProperty, new global::Xamarin.Forms.FontSizeConverter().ConvertFromInvariantString("15"));
+                bindingExtension.Path = "DescrizioneData";
+                // The typed binding reads DescrizioneData straight through GetDescrizioneData
+                // instead of by reflection; the Path string is kept alongside it and must name the
+                // same property, or the two disagree about what is bound.
+                bindingExtension.TypedBinding = new global::Xamarin.Forms.Internals.TypedBinding<global::IlRifiutologo.GiorniChiusura, string>(GetDescrizioneData, SetDescrizioneData, new[] { new System.Tuple<System.Func<global::IlRifiutologo.GiorniChiusura, object>, string>(GetDescrizioneDataSource, "DescrizioneData") });
+                // ProvideValue is called with a null service provider; the binding is already
+                // fully described by Path and TypedBinding, so no XAML context is needed here.
+                var bindingBase = (global::Xamarin.Forms.BindingBase)((global::Xamarin.Forms.Xaml.IMarkupExtension<global::Xamarin.Forms.BindingBase>)bindingExtension).ProvideValue(null);
+                instance.SetBinding(global::Xamarin.Forms.Label.TextProperty, bindingBase);
+                // Text colour given as RGBA fractions in the range 0 to 1, with alpha 1 for fully
+                // opaque.
+                instance.SetValue(global::Xamarin.Forms.Label.TextColorProperty, new global::Xamarin.Forms.Color(0.23137255012989044, 0.3019607961177826, 0.3686274588108063, 1));
+                // Children are added in order: date first, then description, which fixes their
+                // left-to-right order in the horizontal layout.
+                instance_2.Children.Add(instance);
+                instance_1.SetValue(global::Xamarin.Forms.Label.FontSizeProperty, new global::Xamarin.Forms.FontSizeConverter().ConvertFromInvariantString("15"));
+                bindingExtension_1.Path = "DescrizioneChiusura";
+                // Same pattern as the date label: getter, setter and the single-step source chain
+                // must all point at DescrizioneChiusura, the property named in Path.
+                bindingExtension_1.TypedBinding = new global::Xamarin.Forms.Internals.TypedBinding<global::IlRifiutologo.GiorniChiusura, string>(GetDescrizioneChiusura, SetDescrizioneChiusura, new[] { new System.Tuple<System.Func<global::IlRifiutologo.GiorniChiusura, object>, string>(GetDescrizioneChiusuraSource, "DescrizioneChiusura") });
+                var bindingBase_1 = (global::Xamarin.Forms.BindingBase)((global::Xamarin.Forms.Xaml.IMarkupExtension<global::Xamarin.Forms.BindingBase>)bindingExtension_1).ProvideValue(null);
+                instance_1.SetBinding(global::Xamarin.Forms.Label.TextProperty, bindingBase_1);
+                instance_1.SetValue(global::Xamarin.Forms.Label.TextColorProperty, new global::Xamarin.Forms.Color(0.23137255012989044, 0.3019607961177826, 0.3686274588108063, 1));
+                instance_2.Children.Add(instance_1);
+                return instance_2;
+            #pragma warning restore
+            }
+
+            /// <summary>
+            /// Getter for the date label. A null row returns (null, false), leaving the label's
+            /// text to the binding's fallback handling.
+            /// </summary>
+            private static (string, bool) GetDescrizioneData(global::IlRifiutologo.GiorniChiusura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniChiusura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.DescrizioneData, true);
+            }
+
+            /// <summary>
+            /// Two-way setter for the date text; a null row is ignored.
+            /// </summary>
+            private static void SetDescrizioneData(global::IlRifiutologo.GiorniChiusura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniChiusura)e);
+                    if (targetObject != null) targetObject.DescrizioneData = (string)s;
+                    else return;
+                }
+            }
+
+            /// <summary>
+            /// The date property sits directly on GiorniChiusura, so the row object itself is the
+            /// only source the binding observes.
+            /// </summary>
+            private static object GetDescrizioneDataSource(global::IlRifiutologo.GiorniChiusura e)
+            {
+                return e;
+            }
+
+            private static (string, bool) GetDescrizioneChiusura(global::IlRifiutologo.GiorniChiusura e)
+            {
+                var targetObject = ((global::IlRifiutologo.GiorniChiusura)e);
+                if (targetObject == null) return default((string, bool));
+                else return (targetObject.DescrizioneChiusura, true);
+            }
+
+            private static void SetDescrizioneChiusura(global::IlRifiutologo.GiorniChiusura e, string s)
+            {
+                {
+                    var targetObject = ((global::IlRifiutologo.GiorniChiusura)e);
+                    if (targetObject != null) targetObject.DescrizioneChiusura = (string)s;
+                    else return;
+                }
+            }
+
+            private static object GetDescrizioneChiusuraSource(global::IlRifiutologo.GiorniChiusura e)
+            {
+                return e;
+            }
+        }
+
+        /// <summary>
+        /// Builds one tile of the accepted-categories list: an outer padded Frame with no shadow,
+        /// holding a green inner Frame with a white label.
+        /// </summary>
+        private sealed class fj {
+            internal object[] parentValues;
+            internal DettaglioStazioneEcologicaPage root;
+            public fj() {
+            }
+            internal object LoadDataTemplate() {
+            #pragma warning disable
+                var bindingExtension = new global::Xamarin.Forms.Xaml.BindingExtension();
+                global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(bindingExtension, new System.Uri(@"Pages/DettaglioStazioneEcologicaPage.xaml;assembly=IlRifiutologo", System.UriKind.RelativeOrAbsolute), 363, 72);
+                var instance = new global::Xamarin.Forms.Label();
+                global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(instance, new System.Uri(@"Pages/DettaglioStazioneEcologicaPage.xaml;assembly=IlRifiutologo", System.UriKind.RelativeOrAbsolute), 363, 66);
+                // Two frames are nested: the outer one, with padding 5, creates the gap between
+                // tiles, the inner one, with padding 10, carries the green background around the
+                // text.
+                var instance_1 = new global::Xamarin.Forms.Frame();
+                global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(instance_1, new System.Uri(@"Pages/DettaglioStazioneEcologicaPage.xaml;assembly=IlRifiutologo", System.UriKind.RelativeOrAbsolute), 359, 62);
+                var instance_2 = new global::Xamarin.Forms.Frame();
+                global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(instance_2, new System.Uri(@"Pages/DettaglioStazioneEcologicaPage.xaml;assembly=IlRifiutologo", System.UriKind.RelativeOrAbsolute), 358, 58);
+                var namescope = new global::Xamarin.Forms.Internals.NameScope();
+                global::Xamarin.Forms.Internals.NameScope.SetNameScope(instance_2, namescope);
+                instance_2.SetValue(global::Xamarin.Forms.Frame.PaddingProperty, new global::Xamarin.Forms.Thickness(5));
+                instance_2.SetValue(global::Xamarin.Forms.Frame.HasShadowProperty, false);
+                instance_1.SetValue(global::Xamarin.Forms.Frame.PaddingProperty, new global::Xamarin.Forms.Thickness(10));
+                // Background given as RGBA fractions from 0 to 1, alpha 1; the label on top uses
+                // white text for contrast.
+                instance_1.SetValue(global::Xamarin.Forms.Frame.BackgroundColorProperty, new global::Xamarin.Forms.Color(0.40392157435417175, 0.6549019813537598, 0.125490203499794, 1));
+                instance_1.SetValue(global::Xamarin.Forms.Frame.HasShadowProperty, false);
+                // Path "." binds to the item itself, so each item is shown as text through its own
+                // string conversion; no TypedBinding is set, so this binding resolves without the
+                // generated accessors.
+                bindingExtension.Path = ".";
+                var bindingBase = (global::Xamarin.Forms.BindingBase)((global::Xamarin.Forms.Xaml.IMarkupExtension<global::Xamarin.Forms.BindingBase>)bindingExtension).ProvideValue(null);
+                instance.SetBinding(global::Xamarin.Forms.Label.TextProperty, bindingBase);
+                instance.SetValue(global::Xamarin.Forms.Label.TextColorProperty, Color.White);
+                // Content is set inner first, then outer, so the label ends up two frames deep and
+                // the outer frame is what the list receives.
+                instance_1.SetValue(global::Xamarin.Forms.Frame.ContentProperty, instance);
+                instance_2.SetValue(global::Xamarin.Forms.Frame.ContentProperty, instance_1);
+                return instance_2;
+            #pragma warning restore
+            }
+        }
+
+        private sealed partial class fk {
+            internal object[] parentValues;
+            internal DettaglioStazioneEcologicaPage root;
+            public fk() {
+            }
+        }
+    }
+}

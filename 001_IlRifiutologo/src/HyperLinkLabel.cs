@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace IlRifiutologo
+{
+    public class HyperLinkLabel : Label
+    {
+        public HyperLinkLabel()
+        {
+        
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace IlRifiutologo
+{
+    /// <summary>
+    /// Implicit values; the trailing comma adds no member.
+    /// </summary>
+    public enum TutorialType
+    {
+        Start,
+        Barcode,
+    }
+}

@@ -15,7 +15,7 @@ namespace IlRifiutologo
     public static class AlexaServices
     {
         private const string RedirectUrl = "https://www.wasteguide.example/alexa";
-        private const string WSBaseUrl = "https://api.wasteguide.example/prod";
+        private static string WSBaseUrl => Net.TorbetroServices.BaseUrl;
         private const string ClientId = "YOUR_ALEXA_CLIENT_ID";
         private const string SkillStage = "live";
         private const string UnlinkSkillStage = "dp";

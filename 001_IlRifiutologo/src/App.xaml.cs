@@ -162,6 +162,8 @@ namespace IlRifiutologo
             await CheckConnection();
         }
 
+        public static Task DisplayNoNetworkMessage() => DisplayAlert("Per utilizzare il Rifiutologo è necessaria una connessione alla rete, verificare che il dispositivo sia connesso.", "Errore");
+
         protected override async void OnAppLinkRequestReceived(Uri uri)
         {
             base.OnAppLinkRequestReceived(uri);

@@ -55,7 +55,7 @@ namespace IlRifiutologo
                 }
 
                 this.dataRichiesta = value;
-                // DescrizioneStatoRichiesta shows this date once the request is no longer PENDING.
+                // DescrizioneStatoRichiesta shows this date once the request is no longer InElaborazione.
                 this.OnPropertyChanged(nameof(this.DescrizioneStatoRichiesta));
                 this.OnPropertyChanged(nameof(this.DataRichiesta));
             }
@@ -124,20 +124,20 @@ namespace IlRifiutologo
         }
 
         /// <summary>
-        /// Any status other than PENDING is treated as confirmed. The date uses the current
+        /// Any status other than InElaborazione is treated as confirmed. The date uses the current
         /// culture's short pattern, and a null date prints as empty text.
         /// </summary>
-        public string DescrizioneStatoRichiesta => this.StatoRichiesta == StatusRichiestaBioMasse.PENDING ?
+        public string DescrizioneStatoRichiesta => this.StatoRichiesta == StatusRichiestaBioMasse.InElaborazione ?
                                                     "Richiesta correttamente inserita" : $"Richiesta confermata in data {this.DataRichiesta:d}";
 
-        public string SottotitoloStatoRichiesta => this.StatoRichiesta == StatusRichiestaBioMasse.PENDING ?
+        public string SottotitoloStatoRichiesta => this.StatoRichiesta == StatusRichiestaBioMasse.InElaborazione ?
                                                     $"In attesa di pianificazione" : $" Ritiro previsto il giorno {this.DataRitiroPrevisto:d}";
 
         /// <summary>
-        /// PENDING shows red for both lines; confirmed requests use two different colours.
+        /// InElaborazione shows red for both lines; confirmed requests use two different colours.
         /// </summary>
-        public string ColoreStatoRichiesta => this.StatoRichiesta == StatusRichiestaBioMasse.PENDING ? "#ff0000" : "#67a720";
-        public string ColoreSottotitoloStatoRichiesta => this.StatoRichiesta == StatusRichiestaBioMasse.PENDING ? "#ff0000" : "#3b4d5e";
+        public string ColoreStatoRichiesta => this.StatoRichiesta == StatusRichiestaBioMasse.InElaborazione ? "#ff0000" : "#67a720";
+        public string ColoreSottotitoloStatoRichiesta => this.StatoRichiesta == StatusRichiestaBioMasse.InElaborazione ? "#ff0000" : "#3b4d5e";
 
         #endregion
     }

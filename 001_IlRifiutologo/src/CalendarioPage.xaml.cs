@@ -1,8 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using IlRifiutologo.Models;
-using IlRifiutologo.Services;
-using IlRifiutologo.ViewModels.Main;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

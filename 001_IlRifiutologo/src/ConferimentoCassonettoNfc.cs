@@ -1,4 +1,3 @@
-using IlRifiutologo.Pages.Popup;
 using Newtonsoft.Json;
 
 namespace IlRifiutologo

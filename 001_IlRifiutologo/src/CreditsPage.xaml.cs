@@ -25,11 +25,11 @@ namespace IlRifiutologo
                 // binds.
                 switch (DataManager.UserData.Comune.Azienda.Id)
                 {
-                    case GestoreServizi.AAA:
+                    case Aziende.Norsavik:
                         return "logo_aaa";
-                    case GestoreServizi.TORBETRO:
+                    case Aziende.Torbetro:
                         return "logo_gruppohera";
-                    case GestoreServizi.MMS:
+                    case Aziende.TeldeVex:
                         return "logo_mms";
                     default:
                         throw new ArgumentException("Azienda non trovata");
@@ -43,11 +43,11 @@ namespace IlRifiutologo
             {
                 switch (DataManager.UserData.Comune.Azienda.Id)
                 {
-                    case GestoreServizi.AAA:
+                    case Aziende.Norsavik:
                         return "Ambiente Beta S.p.A.";
-                    case GestoreServizi.TORBETRO:
+                    case Aziende.Torbetro:
                         return "Ambiente Alfa S.p.A.";
-                    case GestoreServizi.MMS:
+                    case Aziende.TeldeVex:
                         return "Ambiente Gamma S.p.A.";
                     default:
                         throw new ArgumentException("Azienda non trovata");
@@ -61,11 +61,11 @@ namespace IlRifiutologo
             {
                 switch (DataManager.UserData.Comune.Azienda.Id)
                 {
-                    case GestoreServizi.AAA:
+                    case Aziende.Norsavik:
                         return "Via Esempio 2 - 00002 Città Beta";
-                    case GestoreServizi.TORBETRO:
+                    case Aziende.Torbetro:
                         return "Via Esempio 1 - 00001 Città Alfa";
-                    case GestoreServizi.MMS:
+                    case Aziende.TeldeVex:
                         return "Via Esempio 3 - 00003 Città Gamma";
                     default:
                         throw new ArgumentException("Azienda non trovata");
@@ -79,11 +79,11 @@ namespace IlRifiutologo
             {
                 switch (DataManager.UserData.Comune.Azienda.Id)
                 {
-                    case GestoreServizi.AAA:
+                    case Aziende.Norsavik:
                         return "www.ambiente-beta.example";
-                    case GestoreServizi.TORBETRO:
+                    case Aziende.Torbetro:
                         return "www.ambiente-alfa.example";
-                    case GestoreServizi.MMS:
+                    case Aziende.TeldeVex:
                         return "www.ambiente-gamma.example";
                     default:
                         throw new ArgumentException("Azienda non trovata");

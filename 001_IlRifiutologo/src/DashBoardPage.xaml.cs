@@ -1,7 +1,3 @@
-using IlRifiutologo.Pages;
-using IlRifiutologo.Pages.Abstracts;
-using IlRifiutologo.Pages.Shared;
-using IlRifiutologo.ViewModels.Dashboard;
 using Xamarin.Forms;
 
 namespace IlRifiutologo
@@ -13,6 +9,8 @@ namespace IlRifiutologo
         public DashboardPage()
         {
             InitializeComponent();
+            // Row of the door-to-door list (one per ConferimentiPap item), built by jh.
+            BindableLayout.SetItemTemplate(ConferimentiPapLayout, new DataTemplate(new jh().LoadDataTemplate));
 
             // The view model receives this page's Navigation so it can push pages onto the same
             // stack.

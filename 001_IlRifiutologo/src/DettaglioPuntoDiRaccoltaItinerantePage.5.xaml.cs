@@ -1,6 +1,3 @@
-using IlRifiutologo.CustomControls;
-using IlRifiutologo.Services;
-
 using Xamarin.CustomControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,4 +1,3 @@
-using IlRifiutologo.ViewModels;
 using Xamarin.Forms;
 
 namespace IlRifiutologo
@@ -14,6 +13,7 @@ namespace IlRifiutologo
             // InitializeComponent must run first so the XAML-defined controls exist before the
             // view model binds to this page.
             InitializeComponent();
+            ChiusureRepeater.ItemTemplate = CreaTemplateGiorniChiusura();
 
             Pdr = pdr;
             // Passing this page's Navigation lets the view model push or pop pages.

@@ -4,11 +4,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using MvvmHelpers;
-using BarcodeScanner;
 using Plugin.NFC;
-using IlRifiutologo.Config;
-using IlRifiutologo.Storage;
-using IlRifiutologo.Location;
 using IlRifiutologo.Net;
 using System.Collections.Generic;
 

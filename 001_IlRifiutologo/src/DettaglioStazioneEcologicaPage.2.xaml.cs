@@ -8,6 +8,10 @@ namespace IlRifiutologo
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DettaglioStazioneEcologicaPage : ContentPage
     {
+        private ZoomableScrollView MainScroll;
+        private AccordionItemView ScontiAccordionItemView;
+        private AccordionItemView ScontiAccordionItemView2;
+
         public DettaglioStazioneEcologicaPage()
         {
             InitializeComponent();
@@ -25,7 +29,7 @@ namespace IlRifiutologo
             var lightBackground = Color.FromHex("#F1F3F4");
             var sectionColor = Color.FromHex("#889DB1");
 
-            SetBinding(TitleProperty, "Titolo");
+            this.SetBinding(TitleProperty, "Titolo");
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
             BackgroundColor = Color.White;
 

@@ -3,7 +3,6 @@ namespace IlRifiutologo {
     using System.IO;
     using System.Windows;
     using System.Resources;
-    using System.Reflection.Emit;
     using System.Diagnostics.CodeAnalysis;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
@@ -11,7 +10,99 @@ namespace IlRifiutologo {
     
     public partial class DettaglioStazioneEcologicaPage : Xamarin.Forms.ContentPage {
         
-        private sealed partial class fh {
+        /// <summary>
+        /// One row of the opening-hours list (a GiorniApertura): the period, then a grid of the
+        /// seven days with each day's hours.
+        /// </summary>
+        private sealed partial class AperturaItemTemplate {
+            internal object[] parentValues;
+            internal DettaglioStazioneEcologicaPage root;
+
+            static readonly string[] SIGLE_GIORNI = { "LUN", "MAR", "MER", "GIO", "VEN", "SAB", "DOM" };
+            static readonly string[] NOMI_GIORNI = { "Lunedi", "Martedi", "Mercoledi", "Giovedi", "Venerdi", "Sabato", "Domenica" };
+
+            internal object LoadDataTemplate()
+            {
+                var coloreTesto = Color.FromHex("#3B4D5E");
+                var coloreSeparatore = Color.FromHex("#889DB1");
+
+                var contenitore = new StackLayout();
+
+                var lblDescrizione = new Label
+                {
+                    FontSize = 16,
+                    TextColor = coloreTesto
+                };
+                lblDescrizione.SetBinding(Label.TextProperty, "DescrizioneApertura");
+                contenitore.Children.Add(lblDescrizione);
+
+                var griglia = new Grid { ColumnSpacing = 2 };
+                // 13 columns: the even ones are star-sized day columns and the odd ones are 1-unit
+                // separators. Day i sits in column 2i.
+                for (int c = 0; c < 13; c++)
+                    griglia.ColumnDefinitions.Add(new ColumnDefinition { Width = (c % 2 == 0) ? GridLength.Star : new GridLength(1) });
+                griglia.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+                griglia.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+
+                // Intestazioni dei giorni e separatori
+                for (int i = 0; i < 7; i++)
+                {
+                    var lblGiorno = new Label
+                    {
+                        FontAttributes = FontAttributes.Bold,
+                        FontSize = 14,
+                        HorizontalOptions = LayoutOptions.Center,
+                        HorizontalTextAlignment = TextAlignment.Center,
+                        Text = SIGLE_GIORNI[i]
+                    };
+                    // Binds to a colour property named after the day, e.g. "LunediColor".
+                    lblGiorno.SetBinding(Label.TextColorProperty, NOMI_GIORNI[i] + "Color");
+                    Grid.SetRow(lblGiorno, 0);
+                    Grid.SetColumn(lblGiorno, i * 2);
+                    griglia.Children.Add(lblGiorno);
+
+                    // Only six separators are needed, one between each pair of the seven days.
+                    // Each spans both rows.
+                    if (i < 6)
+                    {
+                        var separatore = new BoxView { Color = coloreSeparatore };
+                        Grid.SetRowSpan(separatore, 2);
+                        Grid.SetColumn(separatore, i * 2 + 1);
+                        griglia.Children.Add(separatore);
+                    }
+                }
+
+                // Orari dei giorni
+                for (int i = 0; i < 7; i++)
+                {
+                    var lblOrari = new Label
+                    {
+                        FontSize = 12,
+                        HorizontalOptions = LayoutOptions.Center,
+                        HorizontalTextAlignment = TextAlignment.Center,
+                        TextColor = coloreTesto
+                    };
+                    // Binds to the property named after the day, e.g. "Lunedi", which holds that
+                    // day's hours.
+                    lblOrari.SetBinding(Label.TextProperty, NOMI_GIORNI[i]);
+                    Grid.SetRow(lblOrari, 1);
+                    Grid.SetColumn(lblOrari, i * 2);
+                    griglia.Children.Add(lblOrari);
+                }
+
+                var cornice = new Frame
+                {
+                    Padding = new Thickness(3, 6),
+                    BackgroundColor = Color.FromHex("#F1F3F4"),
+                    BorderColor = Color.Transparent,
+                    CornerRadius = 5,
+                    HasShadow = false,
+                    Content = griglia
+                };
+                contenitore.Children.Add(cornice);
+
+                return contenitore;
+            }
 
             /// <summary>
             /// Getter for a typed binding. The bool reports whether a value was actually read: a
@@ -301,14 +392,14 @@ namespace IlRifiutologo {
         /// Builds one row of the closing-days list: a horizontal StackLayout with a bold date label
         /// followed by a description label, both bound to a GiorniChiusura item.
         /// </summary>
-        private sealed class fi {
+        private sealed class ChiusuraItemTemplate {
             /// <summary>
             /// parentValues and root are set by the page before LoadDataTemplate runs; the template
             /// body shown here does not read them.
             /// </summary>
             internal object[] parentValues;
             internal DettaglioStazioneEcologicaPage root;
-            public fi() {
+            public ChiusuraItemTemplate() {
             }
             /// <summary>
             /// Called once per list item. Each call creates fresh controls and a new name scope, so
@@ -421,10 +512,10 @@ namespace IlRifiutologo {
         /// Builds one tile of the accepted-categories list: an outer padded Frame with no shadow,
         /// holding a green inner Frame with a white label.
         /// </summary>
-        private sealed class fj {
+        private sealed class ComuneItemTemplate {
             internal object[] parentValues;
             internal DettaglioStazioneEcologicaPage root;
-            public fj() {
+            public ComuneItemTemplate() {
             }
             internal object LoadDataTemplate() {
             #pragma warning disable
@@ -464,11 +555,13 @@ namespace IlRifiutologo {
             }
         }
 
-        private sealed partial class fk {
+        private sealed partial class ProdottoItemTemplate {
             internal object[] parentValues;
             internal DettaglioStazioneEcologicaPage root;
-            public fk() {
+            public ProdottoItemTemplate() {
             }
+            // Same row as the discounted list's.
+            internal object LoadDataTemplate() => new ProdottoScontatoItemTemplate().LoadDataTemplate();
         }
     }
 }

@@ -4,8 +4,11 @@ namespace IlRifiutologo
 {
     public partial class DettaglioStazioneEcologicaPage : ContentPage
     {
-        private sealed partial class fl
+        private sealed partial class ProdottoScontatoItemTemplate
         {
+            internal object[] parentValues;
+            internal DettaglioStazioneEcologicaPage root;
+
             /// <summary>
             /// Builds a fresh view tree on every call, so no row shares controls with another.
             /// </summary>

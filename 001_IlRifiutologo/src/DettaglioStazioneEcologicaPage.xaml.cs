@@ -1,4 +1,3 @@
-using IlRifiutologo.CustomControls;
 using Xamarin.CustomControls;
 using Xamarin.Forms;
 using System.Threading.Tasks;

@@ -23,9 +23,9 @@ namespace IlRifiutologo
                 // here throws, so a new company needs its own case.
                 return Data.DataManager.UserData.Comune.Azienda.Id switch
                 {
-                    (int)AziendeEnum.JallaraOnline => "Centro di Raccolta",
-                    (int)AziendeEnum.Torbetro => "Stazione Ecologica",
-                    (int)AziendeEnum.TorbetroMultiutility => "Centro di Raccolta",
+                    Aziende.Norsavik => "Centro di Raccolta",
+                    Aziende.Torbetro => "Stazione Ecologica",
+                    Aziende.TeldeVex => "Centro di Raccolta",
                     _ => throw new ArgumentException("Azienda non trovata"),
                 };
             }

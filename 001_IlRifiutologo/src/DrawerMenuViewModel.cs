@@ -103,19 +103,19 @@ namespace IlRifiutologo
                 // Menù principale
 
                 // RITIRO INGOMBRANTI E/O SFALCI
-                if (DataManager.UserData != null && DataManager.UserData.StatoRitiro != (int)StatoRitiro.NonAttivo)
+                if (DataManager.UserData != null && DataManager.UserData.StatoRitiro != StatiRitiro.ServizioNonAttivo)
                 {
                     // A StatoRitiro value not listed below still adds the entry, but with an empty
                     // label.
                     var menuRitiro = string.Empty;
                     switch (DataManager.UserData.StatoRitiro)
                     {
-                        case (int)StatoRitiro.Ingombranti:
-                        case (int)StatoRitiro.Ingombranti1Gratis:
-                        case (int)StatoRitiro.IngombrantiPregia:
+                        case StatiRitiro.AttivoIngombranti:
+                        case StatiRitiro.AttivoIngombrantiTelefono:
                             menuRitiro = "RITIRO INGOMBRANTI";
                             break;
-                        case (int)StatoRitiro.IngombrantiSfalciAttivita:
+                        case StatiRitiro.AttivoIngombrantiSfalci:
+                        case StatiRitiro.AttivoIngombrantiSfalciTelefono:
                             menuRitiro = "RITIRO INGOMBRANTI E SFALCI";
                             break;
                     }
@@ -309,7 +309,7 @@ namespace IlRifiutologo
                                }
                                else
                                {
-                                   await MainPage.Instance.ChangePage(new LoginPage(helpers.LoginKeys.PrenotazioneCDR));
+                                   await MainPage.Instance.ChangePage(new LoginPage(LoginKeys.PrenotazioneCDR));
                                }
                            })
                        }

@@ -1,4 +1,3 @@
-using IlRifiutologo.Models;
 using System;
 using System.ComponentModel;
 using Xamarin.Forms;

@@ -1,9 +1,5 @@
-using IlRifiutologo.CustomControl;
-using IlRifiutologo.CustomControl.CAB;
 using IlRifiutologo.Data;
-using IlRifiutologo.Data.Crypted;
 using IlRifiutologo.Net;
-using IlRifiutologo.Net.Rest;
 using MvvmHelpers;
 using System;
 using System.Collections.Generic;

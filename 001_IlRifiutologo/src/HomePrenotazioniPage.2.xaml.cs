@@ -5,18 +5,11 @@ using Xamarin.Forms.Xaml;
 
 namespace IlRifiutologo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePrenotazioniPage : ContentPage
     {
         private static readonly Color TextDark = Color.FromHex("#3B4D5E");
         private static readonly Color AccentGreen = Color.FromHex("#67A720");
         private static readonly Color AlertBackground = Color.FromHex("#F1F3F4");
-
-        [Obsolete]
-        public HomePrenotazioniPage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the whole page in code. Every binding path resolves against whatever
@@ -202,7 +195,7 @@ namespace IlRifiutologo
             var closedList = new StackLayout { Spacing = 25 };
             closedList.SetBinding(BindableLayout.ItemsSourceProperty, "PrenotazioniConcluse");
             closedList.SetBinding(VisualElement.IsVisibleProperty, "IsNotBusy");
-            BindableLayout.SetItemTemplate(closedList, new DataTemplate(LoadPrenotazioneConclusaTemplate));
+            BindableLayout.SetItemTemplate(closedList, new DataTemplate(LoadPrenotazioneTemplate));
 
             var busyIndicator = new ActivityIndicator
             {

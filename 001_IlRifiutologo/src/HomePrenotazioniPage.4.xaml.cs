@@ -1,21 +1,13 @@
 using System;
 using Xamarin.Forms;
-using IlRifiutologo.Services;
 using System.Reactive.Linq;
-using IlRifiutologo.Utils;
 using System.Reactive.Threading.Tasks;
 using Xamarin.Essentials;
 using System.Net.Http;
 
 namespace IlRifiutologo {
-    [Xamarin.Forms.Xaml.XamlFilePath("Pages/Ritiro/HomePrenotazioniPage.xaml")]
     public partial class HomePrenotazioniPage : ContentPage
     {
-        public HomePrenotazioniPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one booking card for a DataTemplate; every binding resolves against the card's
         /// BindingContext, so the booking object needs the property names used here
@@ -82,10 +74,10 @@ namespace IlRifiutologo {
                 Padding = new Thickness(10, 20),
                 BackgroundColor = cardColor
             };
-            // Each product gets its own child view built by LoadProdottoTemplate; an empty or null
+            // Each product gets its own child view built by CreateProdottoTemplate; an empty or null
             // list leaves only the padded grey band.
             prodotti.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("Prodotti"));
-            BindableLayout.SetItemTemplate(prodotti, new DataTemplate(LoadProdottoTemplate));
+            BindableLayout.SetItemTemplate(prodotti, CreateProdottoTemplate());
 
             var statoLabel = new Label { FontSize = 16, TextColor = textColor };
             statoLabel.SetBinding(Label.TextProperty, new Binding("StatusMessage"));

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace IlRifiutologo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePrenotazioniPage : ContentPage
     {
         private class PickerNumberModel
@@ -17,11 +16,6 @@ namespace IlRifiutologo
         }
 
         private Dictionary<string, int> prodotti;
-
-        public HomePrenotazioniPage() : base()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the row template for one booked product: the category, then ":", then the item

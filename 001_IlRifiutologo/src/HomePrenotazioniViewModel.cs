@@ -1,7 +1,5 @@
-using IlRifiutologo.CustomControl;
 using IlRifiutologo.Data;
 using IlRifiutologo.Net;
-using IlRifiutologo.Net.Rest;
 using MvvmHelpers;
 using System;
 using System.Collections.Generic;

@@ -93,6 +93,7 @@ namespace IlRifiutologo
 				// Going through ComuneSelected cascades the reload to the streets and house
 				// numbers for the stored municipality.
 				await ComuneSelected(SelectedComune);
+				IsLoaded = true;
 			}
 			catch (Exception ex)
 			{

@@ -73,14 +73,14 @@ namespace IlRifiutologo
         {
             try
             {
-                if (_viewModel.IsDataLoaded)
+                if (_viewModel.IsLoaded)
                     return;
 
                 IsBusy = true;
 
-                await _viewModel.Initialize();
+                await _viewModel.LoadComuni();
 
-                // The category is chosen only after Initialize has loaded the data it depends on.
+                // The category is chosen only after LoadComuni has loaded the data it depends on.
                 await _viewModel.ChooseCategory();
 
                 IsFirstLoad = false;

@@ -1,6 +1,4 @@
 using System;
-using IlRifiutologo.Extensions.Dataset.Model.Servizi;
-using IlRifiutologo.Pages.InformativeSegnalazioniDecoro;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,11 +1,9 @@
 using IlRifiutologo.Data;
-using IlRifiutologo.Services;
 using IlRifiutologo.ViewModels;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using IlRifiutologo.Helpers;
-using IlRifiutologo.Enum;
 namespace IlRifiutologo
 {
     public partial class IstruzioniEsposizionePage : ContentPage

@@ -1,4 +1,3 @@
-using IlRifiutologo.Pages.CassonettoNFC;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

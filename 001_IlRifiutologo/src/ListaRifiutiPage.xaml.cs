@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Syncfusion.SfComboBox.XForms;
 using Xamarin.Forms;
 
 namespace IlRifiutologo

@@ -1,4 +1,3 @@
-using IlRifiutologo.Extensions;
 using IlRifiutologo.Net;
 using Newtonsoft.Json;
 using System;

@@ -1,5 +1,4 @@
 using IlRifiutologo.Data;
-using IlRifiutologo.Data.Entity;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -70,25 +70,25 @@ namespace IlRifiutologo
             _dashboard = new DashboardPage
             {
                 IconImageSource = "home",
-                Title = App.HasActivatedSomethingForVeltarix ? "Home" : null
+                Title = App.HasActivatedSomethingForCecati ? "Home" : null
             };
 
             _listaRifiuti = new ListaRifiutiPage
             {
                 IconImageSource = "lens",
-                Title = App.HasActivatedSomethingForVeltarix ? "Rifiuti" : null
+                Title = App.HasActivatedSomethingForCecati ? "Rifiuti" : null
             };
 
             _segnalazioni = new SegnalazioniPage
             {
                 IconImageSource = "camera",
-                Title = App.HasActivatedSomethingForVeltarix ? "Segnalazioni" : null
+                Title = App.HasActivatedSomethingForCecati ? "Segnalazioni" : null
             };
 
             _mappa = new MappaPage
             {
                 IconImageSource = "pin",
-                Title = App.HasActivatedSomethingForVeltarix ? "Mappa" : null
+                Title = App.HasActivatedSomethingForCecati ? "Mappa" : null
             };
 
             // Add pages

@@ -10,7 +10,6 @@ using MvvmHelpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using IlRifiutologo.DependencyServices;
 
 #endregion
 

@@ -6,17 +6,9 @@ using Xamarin.Forms.Xaml;
 
 namespace IlRifiutologo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PrenotazioneAnagraficaPage : ContentPage
     {
-        /// <summary>
-        /// Whole visual tree is built in code; every dynamic value comes from bindings on the
-        /// BindingContext.
-        /// </summary>
-        public PrenotazioneAnagraficaPage()
-        {
-            InitializeComponent();
-        }
+        private Picker NumeroCivicoPicker;
 
         /// <summary>
         /// Builds the page by hand, so NumeroCivicoPicker is assigned here rather than by XAML.

@@ -1,15 +1,10 @@
 using System;
 using System.Threading.Tasks;
-using IlRifiutologo.Views;
-using IlRifiutologo.CalendarioPersonale;
 using Rg.Plugins.Popup.Extensions;
-using IlRifiutologo.utils.ComuniSelettorePage;
-using IlRifiutologo.utils.IndirizziSelettorePage;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using IlRifiutologo.Pages.Tari.Modulo.AcquistoSacchi;
 
 namespace IlRifiutologo
 {

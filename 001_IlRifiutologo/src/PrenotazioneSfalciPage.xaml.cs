@@ -1,5 +1,3 @@
-using IlRifiutologo.Models;
-using IlRifiutologo.Views;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -29,6 +29,7 @@ namespace IlRifiutologo
 				IsBusy = true;
 				var comuni = await TorbetroServices.GetComuni() ?? new List<Comune>();
 				Comuni.ReplaceRange(comuni);
+				IsLoaded = true;
 			}
 			catch (Exception ex)
 			{

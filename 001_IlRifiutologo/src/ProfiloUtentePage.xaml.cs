@@ -1,6 +1,4 @@
 using System;
-using IlRifiutologo.Resources;
-using IlRifiutologo.Utils;
 using Syncfusion.Licensing;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Essentials;

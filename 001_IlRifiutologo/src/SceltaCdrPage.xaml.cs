@@ -1,5 +1,4 @@
 using IlRifiutologo.Data;
-using IlRifiutologo.Pages.PrenotazioneCDR.Elementi;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.CustomControls;

@@ -1,4 +1,3 @@
-using IlRifiutologo.SPIDValidator.Pages;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

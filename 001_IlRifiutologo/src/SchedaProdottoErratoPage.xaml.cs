@@ -1,4 +1,3 @@
-using IlRifiutologo.Utils;
 using Xamarin.Forms;
 
 namespace IlRifiutologo

@@ -1,4 +1,3 @@
-using IlRifiutologo.Resources;
 using Xamarin.Forms;
 
 namespace IlRifiutologo

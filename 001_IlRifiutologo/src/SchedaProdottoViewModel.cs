@@ -155,14 +155,14 @@ namespace IlRifiutologo
                     // Door-to-door entries are skipped entirely when the user has no door-to-door
                     // service, so they keep their default arrow and command; the PAP case below
                     // only runs when HasPap is true.
-                    if (conferimento.Tipo == (int)ConferimentoTypes.PAP && !DataManager.UserData.HasPap)
+                    if (conferimento.Tipo == TipoConferimento.PortaAPorta && !DataManager.UserData.HasPap)
                     {
                         continue;
                     }
 
                     switch (conferimento.Tipo)
                     {
-                        case (int)ConferimentoTypes.IsoleInterrate:
+                        case TipoConferimento.Isola:
                             // The arrow is shown only if at least one location of this kind
                             // accepts this macroproduct; otherwise no command is assigned and
                             // GoToConferimentoCommand keeps whatever value it already had.
@@ -182,7 +182,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.PuntoRaccoltaItinerante:
+                        case TipoConferimento.PuntiDiRaccoltaItineranti:
                             if (!DataManager.UserData.PuntiDiRaccolta.Any(x => x.MacroProdotti.FirstOrDefault(z => z.Id == macroProdotto.Id) != null))
                             {
                                 conferimento.IsArrowVisible = false;
@@ -199,7 +199,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.PuntoRaccoltaFissoX:
+                        case TipoConferimento.PuntiDiRaccoltaFissi:
                             if (!DataManager.UserData.PuntiDiRaccoltaFissi.Any(x => x.MacroProdotti.FirstOrDefault(z => z.Id == macroProdotto.Id) != null))
                             {
                                 conferimento.IsArrowVisible = false;
@@ -216,7 +216,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.PuntoRaccoltaFissoY:
+                        case TipoConferimento.AbitiUsati:
                             if (!DataManager.UserData.PuntiDiRaccoltaFissiAbitiUsati.Any(x => x.MacroProdotti.FirstOrDefault(z => z.Id == macroProdotto.Id) != null))
                             {
                                 conferimento.IsArrowVisible = false;
@@ -233,7 +233,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.PuntoRaccoltaFissoFarmaci:
+                        case TipoConferimento.Farmaci:
                             if (!DataManager.UserData.PuntiDiRaccoltaFissiFarmaci.Any(x => x.MacroProdotti.FirstOrDefault(z => z.Id == macroProdotto.Id) != null))
                             {
                                 conferimento.IsArrowVisible = false;
@@ -250,7 +250,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                            case (int)ConferimentoTypes.PuntoRaccoltaFissoOliAlimentari:
+                            case TipoConferimento.OliAlimentari:
                             if (!DataManager.UserData.PuntiDiRaccoltaFissiOliAlimentari.Any(x => x.MacroProdotti.FirstOrDefault(z => z.Id == macroProdotto.Id) != null))
                             {
                                 conferimento.IsArrowVisible = false;
@@ -267,7 +267,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.PuntoRaccoltaFissoLampadine:
+                        case TipoConferimento.Raee:
                             if (!DataManager.UserData.PuntiDiRaccoltaFissiRaee.Any(x => x.MacroProdotti.FirstOrDefault(z => z.Id == macroProdotto.Id) != null))
                             {
                                 conferimento.IsArrowVisible = false;
@@ -284,7 +284,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.Onlus:
+                        case TipoConferimento.Onlus:
                             if (!DataManager.UserData.Onlus.Any(x => x.MacroProdotti.FirstOrDefault(z => z.Id == macroProdotto.Id) != null))
                             {
                                 conferimento.IsArrowVisible = false;
@@ -301,7 +301,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.BoxRiusoCambiaFinale:
+                        case TipoConferimento.BoxRiusoCambiaFinale:
                             // Here any reuse box enables the option, with no macroproduct filter;
                             // the map opens without a macroproduct Id.
                             if (!DataManager.UserData.BoxRiusoCambiaFinale.Any())
@@ -320,12 +320,12 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.RitiroDomiciliareCMV:
-                        case (int)ConferimentoTypes.RitiroDomiciliareArea:
+                        case TipoConferimento.RitiroADomicilio:
+                        case TipoConferimento.RitiroADomicilioNoPrenotazioneApp:
                             // Both home pickup types share one rule: the option is hidden only
                             // when pickup is marked as not available, and any other state opens
                             // the pickup information page.
-                            if (DataManager.UserData.StatoRitiro == (int)StatoRitiro.NonEffettuabile)
+                            if (DataManager.UserData.StatoRitiro == StatiRitiro.ServizioNonAttivo)
                             {
                                 conferimento.IsArrowVisible = false;
                             }
@@ -343,7 +343,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.PAP:
+                        case TipoConferimento.PortaAPorta:
                             if (!DataManager.UserData.HasPap)
                             {
                                 conferimento.IsArrowVisible = false;
@@ -361,8 +361,8 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.StazioneEcologica:
-                        case (int)ConferimentoTypes.StazioneEcologicaY:
+                        case TipoConferimento.StazioneEcologica:
+                        case TipoConferimento.CentriDiRaccolta:
                             // Both ecological station types are enabled by any station existing,
                             // without checking that it accepts this macroproduct, though the map
                             // still gets the macroproduct Id.
@@ -382,7 +382,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.PuntoDiRitiro:
+                        case TipoConferimento.DistribuzioneMateriali:
                             if (!DataManager.UserData.PuntiDiDistribuzione.Any(x => x.MacroProdotti.FirstOrDefault(z => z.Id == macroProdotto.Id) != null))
                             {
                                 conferimento.IsArrowVisible = false;
@@ -399,7 +399,7 @@ namespace IlRifiutologo
                                 });
                             }
                             break;
-                        case (int)ConferimentoTypes.SmartyCase:
+                        case TipoConferimento.CasettaSmartyNonResidenti:
                             if (!DataManager.UserData.CasetteSmartyNonResidenti.Any(x => x.MacroProdotti.FirstOrDefault(z => z.Id == macroProdotto.Id) != null))
                             {
                                 conferimento.IsArrowVisible = false;

@@ -16,6 +16,13 @@ namespace IlRifiutologo
             _viewModel.Bind(this);
         }
 
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            if (!_viewModel.IsLoaded)
+                await _viewModel.LoadComuni();
+        }
+
         async void Handle_ComuneFocused(object sender, System.EventArgs e)
         {
             if (IsBusy) return;

@@ -4,6 +4,7 @@ using MvvmHelpers;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using IlRifiutologo.Net;
+using IlRifiutologo.Data;
 using System.Linq;
 using System.Windows.Input;
 

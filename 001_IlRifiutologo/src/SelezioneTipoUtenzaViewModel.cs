@@ -1,5 +1,4 @@
 using IlRifiutologo.Net;
-using IlRifiutologo.Resources;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Threading.Tasks;

@@ -13,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace IlRifiutologo
 {
-    [XamlFilePath("Pages/SpazzinoQuartiere/SpazzinoQuartierePage.xaml")]
     public partial class SpazzinoQuartierePage : ContentPage
     {
         private ICommand _goToPrivacyCommand;

@@ -6,6 +6,7 @@ namespace IlRifiutologo
     public enum TipoCarta
     {
         Fisica,
-        Virtuale
+        Virtuale,
+        CartaSanitaria
     }
 }

@@ -26,7 +26,7 @@ namespace IlRifiutologo
         public TutorialPage(TutorialType tutorialType)
         {
             InitializeComponent();
-            if (tutorialType == TutorialType.START)
+            if (tutorialType == TutorialType.Start)
             {
                 _viewModel = new StartTutorialViewModel(Navigation);
             }
@@ -139,6 +139,12 @@ namespace IlRifiutologo
                     DotContainer.Children.Add(dot);
                 }
             }
+        }
+
+        void BuildEvents()
+        {
+            ArrowLeftButton.Clicked += Handle_BackTapped;
+            ArrowRightButton.Clicked += Handle_ForwardTapped;
         }
 
         void Handle_BackTapped(System.Object sender, System.EventArgs e)

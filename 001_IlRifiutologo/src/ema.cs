@@ -1,6 +1,5 @@
 using IlRifiutologo.Data;
 using IlRifiutologo.Net;
-using IlRifiutologo.Pages;
 using System;
 using System.Collections.Generic;
 using System.Linq;

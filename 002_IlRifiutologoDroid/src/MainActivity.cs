@@ -20,7 +20,6 @@ using Xamarin.Essentials;
 using GoogleVisionBarCodeScanner.Droid;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Android.Renderscripts;
 using FFImageLoading;
 using FFImageLoading.Forms.Platform;
 
@@ -30,6 +29,7 @@ namespace IlRifiutologo.Droid
     /// Intents this activity accepts: a custom action, the "rifiutologo" scheme, and verified
     /// http/https App Links on the three path prefixes below.
     /// </summary>
+    [Activity(Label = "Il Rifiutologo", Theme = "@style/MainTheme", MainLauncher = true, Exported = true, LaunchMode = LaunchMode.SingleTop)]
     [IntentFilter(new string[] { "it.renleto.rifiutologo.MESSAGE" },
         Categories = new[] { "android.intent.category.DEFAULT" })]
     [IntentFilter(new[] { Android.Content.Intent.ActionView },

@@ -51,5 +51,28 @@ namespace IlRifiutologo.Droid {
 			private Xml() {
 			}
 		}
+		
+		public partial class Color {
+			// aapt resource value: 0x7f050000
+			public const int colorPrimary = 2131034112;
+		}
+		
+		public partial class Drawable {
+			// aapt resource value: 0x7f070000
+			public const int logo_notifica = 2131165184;
+		}
+		
+		public partial class Layout {
+			// aapt resource value: 0x7f0b0000
+			public const int Tabbar = 2131427328;
+			
+			// aapt resource value: 0x7f0b0001
+			public const int Toolbar = 2131427329;
+		}
+		
+		public partial class Style {
+			// aapt resource value: 0x7f110000
+			public const int MainTheme = 2131820544;
+		}
 	}
 }

@@ -7,7 +7,6 @@ using Android.Util;
 using Android.Widget;
 using Firebase.Messaging;
 using IlRifiutologo.Net;
-using Plugin.CurrentActivity;
 using Xamarin.Essentials;
 
 namespace IlRifiutologo.Droid

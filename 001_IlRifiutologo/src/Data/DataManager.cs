@@ -153,10 +153,9 @@ namespace IlRifiutologo.Data
                 {
                     if (!await RefreshToken(loggeduserInfo.RefreshToken))
                         return null;
+                    loggeduserInfo = await LoggedUserSettings.GetLoginInfoAsync();
                 }
 
-                // After a refresh, loggeduserInfo still holds the old access token, so that token
-                // is used here and returned.
                 LoginUserInfo = await TorbetroServices.GetUserInfoAsync(loggeduserInfo.AccessToken);
                 return loggeduserInfo.AccessToken;
             }

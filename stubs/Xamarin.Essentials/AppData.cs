@@ -1,0 +1,56 @@
+// Stand-in for Xamarin.Essentials (the phone's device services): the app's private data folder,
+// where Preferences and SecureStorage keep their files. It is the folder named by the environment
+// variable RIFIUTOLOGO_DATA, else "IlRifiutologo" under the user's local application data.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace Xamarin.Essentials
+{
+    internal static class AppData
+    {
+        static readonly object gate = new object();
+
+        public static string Folder
+        {
+            get
+            {
+                var folder = Environment.GetEnvironmentVariable("RIFIUTOLOGO_DATA");
+                if (string.IsNullOrEmpty(folder))
+                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IlRifiutologo");
+                Directory.CreateDirectory(folder);
+                return folder;
+            }
+        }
+
+        // One JSON object of string values per file, read on each access so a second start (or
+        // another folder) sees what is on disk.
+        public static string Get(string file, string key)
+        {
+            lock (gate)
+                return Load(file).TryGetValue(key, out var value) ? value : null;
+        }
+
+        public static void Set(string file, string key, string value)
+        {
+            lock (gate)
+            {
+                var values = Load(file);
+                if (value == null)
+                    values.Remove(key);
+                else
+                    values[key] = value;
+                File.WriteAllText(Path.Combine(Folder, file), JsonSerializer.Serialize(values));
+            }
+        }
+
+        static Dictionary<string, string> Load(string file)
+        {
+            var path = Path.Combine(Folder, file);
+            return File.Exists(path)
+                ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path))
+                : new Dictionary<string, string>();
+        }
+    }
+}

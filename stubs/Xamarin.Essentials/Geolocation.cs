@@ -1,0 +1,66 @@
+// Stand-in for Xamarin.Essentials Geolocation: the device's position is what the host sets (the
+// launcher's "gps LAT LON"), starting from the environment variable RIFIUTOLOGO_POSITION=lat,lon.
+// Null while the device has no fix, as on a phone without one.
+using System;
+using System.Globalization;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public enum GeolocationAccuracy
+    {
+        Default,
+        Lowest,
+        Low,
+        Medium,
+        High,
+        Best,
+    }
+
+    public class Location
+    {
+        public Location(double latitude, double longitude)
+        {
+            Latitude = latitude;
+            Longitude = longitude;
+        }
+
+        public double Latitude { get; set; }
+
+        public double Longitude { get; set; }
+
+        // Metres; null when the fix does not say.
+        public double? Accuracy { get; set; }
+    }
+
+    public class GeolocationRequest
+    {
+        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout)
+        {
+            DesiredAccuracy = accuracy;
+            Timeout = timeout;
+        }
+
+        public GeolocationAccuracy DesiredAccuracy { get; set; }
+
+        public TimeSpan Timeout { get; set; }
+    }
+
+    public static class Geolocation
+    {
+        // Host hook: the device's current position.
+        public static Location Position { get; set; } = FromEnvironment();
+
+        public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Position);
+
+        public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult(Position);
+
+        static Location FromEnvironment()
+        {
+            var parts = Environment.GetEnvironmentVariable("RIFIUTOLOGO_POSITION")?.Split(',');
+            if (parts?.Length != 2)
+                return null;
+            return new Location(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+// Tests share static state (Application.Current, settings, the screen), so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace IlRifiutologo.Tests
+{
+    /// <summary>
+    /// Starts the app for a test as the phone would: the back-end stand-in on a free port of 127.0.0.1,
+    /// a fresh data folder, Forms on this thread, the real App and the screen that shows it.
+    /// </summary>
+    public sealed class AppHarness : IDisposable
+    {
+        public AppHarness()
+        {
+            Server = global::Server.ServerApp.Build("0");
+            Server.StartAsync().GetAwaiter().GetResult();
+            Environment.SetEnvironmentVariable("RIFIUTOLOGO_API_URL", Server.Urls.First());
+            DataFolder = Path.Combine(Path.GetTempPath(), "rifiutologo-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataFolder);
+            Environment.SetEnvironmentVariable("RIFIUTOLOGO_DATA", DataFolder);
+            Forms.Init();
+            Screen = new Screen();
+        }
+
+        public WebApplication Server { get; }
+
+        public string DataFolder { get; }
+
+        public Screen Screen { get; }
+
+        /// <summary>Creates the real App, as MainActivity does, and shows its first screen.</summary>
+        public App Start()
+        {
+            var app = new App();
+            Screen.Settle();
+            return app;
+        }
+
+        public void Dispose()
+        {
+            Server.StopAsync().GetAwaiter().GetResult();
+            Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
+    }
+}

@@ -120,7 +120,6 @@ namespace Android.App
     public enum PendingIntentFlags
     {
         Immutable = 0x4000000,
-        UpdateCurrent = 0x8000000,
         OneShot = 0x40000000,
     }
 
@@ -143,7 +142,6 @@ namespace Android.App
 
     public enum NotificationImportance
     {
-        Default = 3,
         High = 4,
     }
 
@@ -190,7 +188,8 @@ namespace Android.App
     {
         static readonly NotificationManager Instance = new NotificationManager();
 
-        // The notifications on the status bar, oldest first; the host shows and taps them.
+        // Every notification posted, oldest first; the host shows and taps them. On the bar one
+        // with the id of an earlier one takes its place (Notification.Id).
         public static List<Notification> Posted { get; } = new List<Notification>();
 
         public static Dictionary<string, NotificationChannel> Channels { get; } = new Dictionary<string, NotificationChannel>();
@@ -200,11 +199,9 @@ namespace Android.App
         // Creating a channel that exists keeps the existing one, as on a phone.
         public void CreateNotificationChannel(NotificationChannel channel) => Channels.TryAdd(channel.Id, channel);
 
-        // A notification with the id of one shown replaces it.
         public void Notify(int id, Notification notification)
         {
             notification.Id = id;
-            Posted.RemoveAll(n => n.Id == id);
             Posted.Add(notification);
         }
     }

@@ -44,7 +44,6 @@ namespace Android.Content
     {
         ClearTop = 0x4000000,
         NewTask = 0x10000000,
-        SingleTop = 0x20000000,
     }
 
     public class Intent : Java.Lang.Object
@@ -53,7 +52,6 @@ namespace Android.Content
         public const string ActionView = "android.intent.action.VIEW";
         public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
         public const string CategoryDefault = "android.intent.category.DEFAULT";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 
         public Intent()
         {
@@ -164,8 +162,6 @@ namespace Android.Net
 
         public static Uri Parse(string uriString) => new Uri(new System.Uri(uriString));
 
-        public string Scheme => uri.Scheme;
-
         // "segnalazioni" in rifiutologo://segnalazioni
         public string EncodedAuthority => uri.Authority;
 
@@ -190,7 +186,6 @@ namespace Android.OS
     {
         Lollipop = 21,
         O = 26,
-        P = 28,
         Tiramisu = 33,
     }
 

@@ -1,6 +1,6 @@
-// Stand-in for Xamarin.Essentials MediaPicker: the camera "takes" the picture at MediaPicker.PhotoPath
-// (the same file Plugin.Media's stand-in hands out); by default a blank 1x1 PNG made in the app's
-// data folder.
+// Stand-in for Xamarin.Essentials MediaPicker: the camera "takes" the picture at MediaPicker.PhotoPath;
+// by default the blank placeholder camera-placeholder.png in the app's data folder, the same file
+// Plugin.Media's stand-in hands out (whichever asks first writes it).
 using System.IO;
 using System.Threading.Tasks;
 
@@ -26,7 +26,7 @@ namespace Xamarin.Essentials
             {
                 if (photoPath == null)
                 {
-                    var blank = Path.Combine(AppData.Folder, "camera.png");
+                    var blank = Path.Combine(AppData.Folder, "camera-placeholder.png");
                     if (!File.Exists(blank))
                         File.WriteAllBytes(blank, BlankPng);
                     return blank;

@@ -41,13 +41,7 @@ namespace Android.Views
     {
         public WindowManagerLayoutParams Attributes { get; } = new WindowManagerLayoutParams();
 
-        public WindowFeatures Features { get; private set; }
-
-        public bool RequestFeature(WindowFeatures featureId)
-        {
-            Features |= featureId;
-            return true;
-        }
+        public bool RequestFeature(WindowFeatures featureId) => true;
 
         public void AddFlags(WindowManagerFlags flags) => Attributes.Flags |= flags;
 
@@ -147,21 +141,15 @@ namespace Android.Widget
 
         public Typeface Typeface { get; private set; } = new Typeface();
 
-        public TypefaceStyle TypefaceStyle { get; private set; }
-
-        public Color TextColor { get; private set; }
-
-        public float TextSize { get; private set; }
-
-        public void SetTextColor(Color color) => TextColor = color;
-
-        public void SetTextSize(ComplexUnitType unit, float size) => TextSize = unit == ComplexUnitType.Dip ? size * Context.Resources.DisplayMetrics.Density : size;
-
-        public void SetTypeface(Typeface tf, TypefaceStyle style)
+        public void SetTextColor(Color color)
         {
-            Typeface = tf;
-            TypefaceStyle = style;
         }
+
+        public void SetTextSize(ComplexUnitType unit, float size)
+        {
+        }
+
+        public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
     }
 
     public class EditText : TextView
@@ -243,23 +231,14 @@ namespace Android.Graphics
     {
         public RectF(float left, float top, float right, float bottom)
         {
-            Left = left;
-            Top = top;
-            Right = right;
-            Bottom = bottom;
         }
-
-        public float Left { get; }
-        public float Top { get; }
-        public float Right { get; }
-        public float Bottom { get; }
     }
 
     public class Path : Java.Lang.Object
     {
-        public RectF RoundRect { get; private set; }
-
-        public void AddRoundRect(RectF rect, float rx, float ry, Direction dir) => RoundRect = rect;
+        public void AddRoundRect(RectF rect, float rx, float ry, Direction dir)
+        {
+        }
 
         public sealed class Direction : Java.Lang.Object
         {
@@ -275,9 +254,9 @@ namespace Android.Graphics
 
         public Color Color { get; set; }
 
-        public Style PaintStyle { get; private set; }
-
-        public void SetStyle(Style style) => PaintStyle = style;
+        public void SetStyle(Style style)
+        {
+        }
 
         public sealed class Style : Java.Lang.Object
         {
@@ -309,29 +288,23 @@ namespace Android.Graphics.Drawables
 {
     public class Drawable : Java.Lang.Object
     {
-        public Color? ColorFilter { get; private set; }
-
-        public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
+        public void SetColorFilter(Color color, PorterDuff.Mode mode)
+        {
+        }
     }
 
     public class GradientDrawable : Drawable
     {
-        public int Color { get; private set; }
-
-        public int StrokeWidth { get; private set; }
-
-        public int StrokeColor { get; private set; }
-
-        public float CornerRadius { get; private set; }
-
-        public void SetColor(int argb) => Color = argb;
+        public void SetColor(int argb)
+        {
+        }
 
         public void SetStroke(int width, int color)
         {
-            StrokeWidth = width;
-            StrokeColor = color;
         }
 
-        public void SetCornerRadius(float radius) => CornerRadius = radius;
+        public void SetCornerRadius(float radius)
+        {
+        }
     }
 }

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using IlRifiutologo.Data;
 using IlRifiutologo.Net;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace IlRifiutologo.Tests
@@ -19,25 +21,38 @@ namespace IlRifiutologo.Tests
         const string Password = "Password1";
         const string CodiceFiscale = "RSSMRA80A01L736U";
 
-        static async Task<string> LogIn()
+        // Awaits a task of the app while the main thread runs its continuations, as the phone would.
+        static T Run<T>(Task<T> task)
         {
-            await LoggedUserSettings.SetLoginInfoAsync(await TorbetroServices.LoginAsync(Email, Password, App.ApplicationId));
-            return await DataManager.CheckIsAlreadyLogged();
+            var clock = Stopwatch.StartNew();
+            while (!task.IsCompleted && clock.ElapsedMilliseconds < 30000)
+                MainLooper.Instance.RunOne(10);
+            Assert.True(task.IsCompleted, "the call did not end");
+            return task.GetAwaiter().GetResult();
+        }
+
+        static void Run(Task task) => Run(task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }));
+
+        // Logs in as the login page keeps it, and returns the session's token.
+        static string LogIn()
+        {
+            Run(LoggedUserSettings.SetLoginInfoAsync(Run(TorbetroServices.LoginAsync(Email, Password, App.ApplicationId))));
+            return Run(DataManager.CheckIsAlreadyLogged());
         }
 
         [Fact]
-        public async Task LoginKeepsTheSessionAndAWrongPasswordIsRefused()
+        public void LoginKeepsTheSessionAndAWrongPasswordIsRefused()
         {
             using var harness = new AppHarness();
             harness.Start();
 
-            await Assert.ThrowsAsync<LoginException>(() => TorbetroServices.LoginAsync(Email, "sbagliata", App.ApplicationId));
-            Assert.NotNull(await LogIn());
+            Assert.Throws<LoginException>(() => Run(TorbetroServices.LoginAsync(Email, "sbagliata", App.ApplicationId)));
+            Assert.NotNull(LogIn());
             Assert.Equal("Mario Rossi", DataManager.LoginUserInfo.Nominativo);
         }
 
         [Fact]
-        public async Task AnExpiredTokenIsRefusedUntilRefreshed()
+        public void AnExpiredTokenIsRefusedUntilRefreshed()
         {
             using var harness = new AppHarness();
             harness.Start();
@@ -45,149 +60,149 @@ namespace IlRifiutologo.Tests
             Server.AccountCalls.TokenLifetime = TimeSpan.Zero;
             try
             {
-                login = await TorbetroServices.LoginAsync(Email, Password, App.ApplicationId);
+                login = Run(TorbetroServices.LoginAsync(Email, Password, App.ApplicationId));
             }
             finally
             {
                 Server.AccountCalls.TokenLifetime = TimeSpan.FromHours(1);
             }
 
-            await Assert.ThrowsAsync<HttpRequestException>(() => TorbetroServices.GetUserInfoAsync(login.AccessToken));
-            await LoggedUserSettings.SetLoginInfoAsync(login);
+            Assert.Throws<HttpRequestException>(() => Run(TorbetroServices.GetUserInfoAsync(login.AccessToken)));
+            Run(LoggedUserSettings.SetLoginInfoAsync(login));
 
-            string token = await DataManager.CheckIsAlreadyLogged();
+            string token = Run(DataManager.CheckIsAlreadyLogged());
             Assert.NotEqual(login.AccessToken, token);
-            Assert.Equal(Email, (await TorbetroServices.GetUserInfoAsync(token)).Email);
+            Assert.Equal(Email, Run(TorbetroServices.GetUserInfoAsync(token)).Email);
         }
 
         [Fact]
-        public async Task RegistrationProfileAndPasswordRecovery()
+        public void RegistrationProfileAndPasswordRecovery()
         {
             using var harness = new AppHarness();
             harness.Start();
             const string email = "anna.bianchi@example.it";
 
-            Assert.Equal(string.Empty, await TorbetroServices.RegisterAsync(email, "Password1", "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", null, null, App.ApplicationId, LoginKeys.RitiroIngombranti));
-            Assert.NotEmpty(await TorbetroServices.RegisterAsync(email, "Password1", "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", null, null, App.ApplicationId, LoginKeys.RitiroIngombranti));
+            Assert.Equal(string.Empty, Run(TorbetroServices.RegisterAsync(email, "Password1", "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", null, null, App.ApplicationId, LoginKeys.RitiroIngombranti)));
+            Assert.NotEmpty(Run(TorbetroServices.RegisterAsync(email, "Password1", "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", null, null, App.ApplicationId, LoginKeys.RitiroIngombranti)));
 
             // Recovery: an address without a profile is the 404 RecuperoPasswordViewModel tells apart; the code comes by mail.
-            var unknown = await Assert.ThrowsAsync<HttpRequestException>(() => TorbetroServices.InviaCodicePasswordAsync("nessuno@example.it"));
+            var unknown = Assert.Throws<HttpRequestException>(() => Run(TorbetroServices.InviaCodicePasswordAsync("nessuno@example.it")));
             Assert.Contains("404 (not found)", unknown.Message.ToLower());
-            await TorbetroServices.InviaCodicePasswordAsync(email);
-            await TorbetroServices.ResetPasswordAsync(Server.AccountCalls.ResetCodes[email], "Nuova1234");
-            await Assert.ThrowsAsync<LoginException>(() => TorbetroServices.LoginAsync(email, "Password1", App.ApplicationId));
-            string token = (await TorbetroServices.LoginAsync(email, "Nuova1234", App.ApplicationId)).AccessToken;
+            Run(TorbetroServices.InviaCodicePasswordAsync(email));
+            Run(TorbetroServices.ResetPasswordAsync(Server.AccountCalls.ResetCodes[email], "Nuova1234"));
+            Assert.Throws<LoginException>(() => Run(TorbetroServices.LoginAsync(email, "Password1", App.ApplicationId)));
+            string token = Run(TorbetroServices.LoginAsync(email, "Nuova1234", App.ApplicationId)).AccessToken;
 
             // The recycling-centre profile needs the customer and contract codes.
-            Assert.NotEmpty(await TorbetroServices.UpdateProfileAsync(email, "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", "", "", token, LoginKeys.PrenotazioneCDR));
-            Assert.Equal(string.Empty, await TorbetroServices.UpdateProfileAsync(email, "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", "C1", "K1", token, LoginKeys.PrenotazioneCDR));
-            Assert.Equal("K1", (await TorbetroServices.GetUserInfoAsync(token)).CodiceContratto);
+            Assert.NotEmpty(Run(TorbetroServices.UpdateProfileAsync(email, "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", "", "", token, LoginKeys.PrenotazioneCDR)));
+            Assert.Equal(string.Empty, Run(TorbetroServices.UpdateProfileAsync(email, "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", "C1", "K1", token, LoginKeys.PrenotazioneCDR)));
+            Assert.Equal("K1", Run(TorbetroServices.GetUserInfoAsync(token)).CodiceContratto);
 
-            await TorbetroServices.ChangePasswordAsync("Nuova1234", "Altra1234", token);
-            await TorbetroServices.LoginAsync(email, "Altra1234", App.ApplicationId);
-            await TorbetroServices.DeleteProfileAsync(token);
-            await Assert.ThrowsAsync<LoginException>(() => TorbetroServices.LoginAsync(email, "Altra1234", App.ApplicationId));
+            Run(TorbetroServices.ChangePasswordAsync("Nuova1234", "Altra1234", token));
+            Run(TorbetroServices.LoginAsync(email, "Altra1234", App.ApplicationId));
+            Run(TorbetroServices.DeleteProfileAsync(token));
+            Assert.Throws<LoginException>(() => Run(TorbetroServices.LoginAsync(email, "Altra1234", App.ApplicationId)));
         }
 
         [Fact]
-        public async Task BulkyPickupIsBookedWithinTheLimits()
+        public void BulkyPickupIsBookedWithinTheLimits()
         {
             using var harness = new AppHarness();
             harness.Start();
-            string token = await LogIn();
-            Assert.Equal(string.Empty, await TorbetroServices.CanUserReserveAsync(1, false, token));
-            var config = await TorbetroServices.GetConfigurazioneRitiroASync(1, 101, 1013, false);
+            string token = LogIn();
+            Assert.Equal(string.Empty, Run(TorbetroServices.CanUserReserveAsync(1, false, token)));
+            var config = Run(TorbetroServices.GetConfigurazioneRitiroASync(1, 101, 1013, false));
 
             List<int> tooMany = config.Prodotti.Take(config.LimiteProdotti + 1).Select(p => p.Id).ToList();
             Assert.Equal($"Ogni prenotazione può comprendere al massimo {config.LimiteProdotti} prodotti",
-                await TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, "3", 0, tooMany, null, token));
-            Assert.Equal(string.Empty, await TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, "3", 0, new List<int> { 1, 2 }, "Citofono Rossi", token));
+                Run(TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, "3", 0, tooMany, null, token)));
+            Assert.Equal(string.Empty, Run(TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, "3", 0, new List<int> { 1, 2 }, "Citofono Rossi", token)));
 
-            var booking = Assert.Single(await TorbetroServices.GetListaPrenotazioniAsync(token));
+            var booking = Assert.Single(Run(TorbetroServices.GetListaPrenotazioniAsync(token)));
             Assert.True(booking.Stato < 3);
             Assert.Equal("VIA ROMA 3", booking.Indirizzo);
-            Assert.NotEmpty(await TorbetroServices.CanUserReserveAsync(1, false, token));
+            Assert.NotEmpty(Run(TorbetroServices.CanUserReserveAsync(1, false, token)));
         }
 
         [Fact]
-        public async Task ARecyclingCentreSlotIsTakenUntilFullAndGivenBackOnRemoval()
+        public void ARecyclingCentreSlotIsTakenUntilFullAndGivenBackOnRemoval()
         {
             using var harness = new AppHarness();
             harness.Start();
-            string token = await LogIn();
-            FasciaOraria slot = (await TorbetroServices.GetAgendaCdrAsync(token, 1)).First().FasciaOraria.First();
-            var prodotti = (await TorbetroServices.GetProdottiCdrAsync(token, 1, 1, false)).Select(p => p.Id).Take(1).ToList();
+            string token = LogIn();
+            FasciaOraria slot = Run(TorbetroServices.GetAgendaCdrAsync(token, 1)).First().FasciaOraria.First();
+            var prodotti = Run(TorbetroServices.GetProdottiCdrAsync(token, 1, 1, false)).Select(p => p.Id).Take(1).ToList();
 
             // As RiepilogoPrenotazioneCdrPage sends it.
             Task Book() => TorbetroServices.InviaPrenotazioneCdrAsync(1, slot.OraInizio.ToString("HH:mm:ss"), slot.OraFine.ToString("HH:mm:ss"), slot.OraInizio.ToString("yyyy-MM-dd"), prodotti, token);
             for (int i = 0; i < slot.PostiRimanenti; i++)
             {
-                await Book();
+                Run(Book());
             }
 
-            await Assert.ThrowsAsync<HttpRequestException>(Book);
-            var bookings = await TorbetroServices.GetListaPrenotazioniCdrAsync(token);
+            Assert.Throws<HttpRequestException>(() => Run(Book()));
+            var bookings = Run(TorbetroServices.GetListaPrenotazioniCdrAsync(token));
             Assert.Equal(slot.PostiRimanenti, bookings.Count);
 
-            await TorbetroServices.RimuoviPrenotazioneCdrAsync(bookings[0].IdPrenotazione, token);
-            Assert.Equal(1, (await TorbetroServices.GetAgendaCdrAsync(token, 1)).First().FasciaOraria.First().PostiRimanenti);
+            Run(TorbetroServices.RimuoviPrenotazioneCdrAsync(bookings[0].IdPrenotazione, token));
+            Assert.Equal(1, Run(TorbetroServices.GetAgendaCdrAsync(token, 1)).First().FasciaOraria.First().PostiRimanenti);
         }
 
         [Fact]
-        public async Task GardenWasteUserIsRecognisedAndSendsARequest()
+        public void GardenWasteUserIsRecognisedAndSendsARequest()
         {
             using var harness = new AppHarness();
             harness.Start();
 
-            Assert.Null(await TorbetroServices.ActivateUtenzaBiomasse("3330000000", CodiceFiscale));
-            var utenza = await TorbetroServices.ActivateUtenzaBiomasse("3331234567", CodiceFiscale);
+            Assert.Null(Run(TorbetroServices.ActivateUtenzaBiomasse("3330000000", CodiceFiscale)));
+            var utenza = Run(TorbetroServices.ActivateUtenzaBiomasse("3331234567", CodiceFiscale));
             Assert.Equal("2", utenza.ZonaRitiro);
             Assert.True(utenza.CanSendNewRequest);
 
-            var updated = await TorbetroServices.SendBiomasseRequest(utenza.IdUtente, 2, null, 3, App.ApplicationId);
+            var updated = Run(TorbetroServices.SendBiomasseRequest(utenza.IdUtente, 2, null, 3, App.ApplicationId));
             Assert.False(updated.CanSendNewRequest);
             Assert.Equal(3, Assert.Single(updated.Richieste).NumeroSacchi);
         }
 
         [Fact]
-        public async Task SmartBinCardIsActivatedWithItsCertificateDeliveriesAndBins()
+        public void SmartBinCardIsActivatedWithItsCertificateDeliveriesAndBins()
         {
             using var harness = new AppHarness();
             harness.Start();
 
-            var unknown = await TorbetroServices.ActivateNfcVirtualCard(App.ApplicationId, "88999999999999", CodiceFiscale, "Carta");
+            var unknown = Run(TorbetroServices.ActivateNfcVirtualCard(App.ApplicationId, "88999999999999", CodiceFiscale, "Carta"));
             Assert.False(unknown.Success);
             Assert.False(string.IsNullOrEmpty(unknown.Message));
-            Assert.True((await TorbetroServices.ActivateNfcVirtualCard(App.ApplicationId, "88000000000017", CodiceFiscale, "Carta di casa")).Success);
-            var card = Assert.Single(await TorbetroServices.GetListVirtualCards(App.ApplicationId));
+            Assert.True(Run(TorbetroServices.ActivateNfcVirtualCard(App.ApplicationId, "88000000000017", CodiceFiscale, "Carta di casa")).Success);
+            var card = Assert.Single(Run(TorbetroServices.GetListVirtualCards(App.ApplicationId)));
             Assert.Equal(1, card.Stato);
 
-            CertificateManager.SaveCertificate(await TorbetroServices.GetNfcCertificate(App.ApplicationId, card.NumeroCarta));
+            CertificateManager.SaveCertificate(Run(TorbetroServices.GetNfcCertificate(App.ApplicationId, card.NumeroCarta)));
             Assert.True(Settings.Current.CertificateExpireDate > DateTime.Now.AddDays(1));
-            Assert.Null(await TorbetroServices.GetNfcCertificate(App.ApplicationId, "88000000000025"));
+            Assert.Null(Run(TorbetroServices.GetNfcCertificate(App.ApplicationId, "88000000000025")));
 
-            var deliveries = await TorbetroServices.GetListConferimenti(card.NumeroCarta, CodiceFiscale, new DateTime(2026, 1, 1), new DateTime(2026, 12, 31));
+            var deliveries = Run(TorbetroServices.GetListConferimenti(card.NumeroCarta, CodiceFiscale, new DateTime(2026, 1, 1), new DateTime(2026, 12, 31)));
             Assert.Equal(80, deliveries.Sum(d => d.VolumeConferimento));
             Assert.Equal("tessera_virtuale", deliveries[0].Icona);
 
-            var bins = await TorbetroServices.GetListCassonettiSmartyAsync(1, 45.4071, 11.8779, "Piazza San Marco", 1000);
+            var bins = Run(TorbetroServices.GetListCassonettiSmartyAsync(1, 45.4071, 11.8779, "Piazza San Marco", 1000));
             Assert.Equal(3, bins.Count);
             Assert.Equal("Smarty Piazza San Marco", bins[0].Nome);
         }
 
         [Fact]
-        public async Task TheVoiceAssistantLinkIsRecordedFromTheAppLink()
+        public void TheVoiceAssistantLinkIsRecordedFromTheAppLink()
         {
             using var harness = new AppHarness();
             App app = harness.Start();
-            Assert.False(await TorbetroServices.GetIsLinkedAsync(App.ApplicationId));
+            Assert.False(Run(TorbetroServices.GetIsLinkedAsync(App.ApplicationId)));
 
             app.AlexaToken = "amazon-code";
             app.SendOnAppLinkRequestReceived(new Uri("https://www.sortingguide.example/auth?code=app-code"));
             harness.Screen.Settle();
 
             Assert.Contains("Link effettuato con successo", harness.Screen.Render());
-            Assert.True(await TorbetroServices.GetIsLinkedAsync(App.ApplicationId));
+            Assert.True(Run(TorbetroServices.GetIsLinkedAsync(App.ApplicationId)));
         }
     }
 }

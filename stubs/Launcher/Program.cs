@@ -62,7 +62,7 @@ namespace Launcher
                 switch (words[0].ToLowerInvariant())
                 {
                     case "quit":
-                        server?.StopAsync().GetAwaiter().GetResult();
+                        Stop(server);
                         return;
                     case "scan":
                         said = CameraView.Show(string.Join(" ", words.Skip(1))) ? null : "no camera on screen";
@@ -101,7 +101,14 @@ namespace Launcher
                     Console.WriteLine(said);
                 Print(screen.Execute("show"));
             }
-            server?.StopAsync().GetAwaiter().GetResult();
+            Stop(server);
+        }
+
+        // Off the main thread: the server's awaits must not queue behind the screen's main-thread queue.
+        static void Stop(Microsoft.AspNetCore.Builder.WebApplication server)
+        {
+            if (server != null)
+                System.Threading.Tasks.Task.Run(() => server.StopAsync()).GetAwaiter().GetResult();
         }
 
         // The screen, after what the phone showed outside the app: new notifications and what other apps opened.
@@ -113,7 +120,7 @@ namespace Launcher
                 Console.WriteLine("opened: " + Xamarin.Essentials.Launcher.Opened[s_opened]);
             for (; s_started < Context.Started.Count; s_started++)
                 Console.WriteLine("started: " + Context.Started[s_started].Action);
-            Console.Write(screen);
+            Console.WriteLine(screen);
             Console.Out.Flush();
         }
     }

@@ -398,9 +398,8 @@ namespace Xamarin.Forms.Platform.Android
 
 		void Input(Element element, string placeholder, string value)
 		{
-			string name = FirstText(placeholder, AutomationProperties.GetName(element), _lastLabel, element.StyleId);
 			Target target = Add((placeholder ?? "") + (placeholder != null ? ": " : "") + (value ?? "") + (element is InputView || element is EntryCell ? "_" : ""), element, null);
-			foreach (string n in new[] { placeholder, AutomationProperties.GetName(element), element.StyleId, _lastLabel })
+			foreach (string n in new[] { placeholder, AutomationProperties.GetName(element), element.StyleId, _lastLabel, element.GetType().Name })
 				if (!string.IsNullOrEmpty(n))
 					target.Names.Add(n);
 			if (element is Picker picker)

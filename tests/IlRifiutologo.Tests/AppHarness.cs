@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -45,8 +46,12 @@ namespace IlRifiutologo.Tests
 
         public void Dispose()
         {
-            Server.StopAsync().GetAwaiter().GetResult();
-            Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            // Off the main thread: the server's awaits must not queue behind the screen's main-thread queue.
+            Task.Run(async () =>
+            {
+                await Server.StopAsync();
+                await Server.DisposeAsync();
+            }).GetAwaiter().GetResult();
         }
     }
 }

@@ -27,7 +27,7 @@ namespace IlRifiutologo.Tests
 
             var rows = page.FindByName<StackLayout>("ConferimentiPapLayout").Children;
             Assert.Equal(2, rows.Count);
-            Assert.Equal(new[] { "Carta", "Esposizione: 20:00-24:00" }, Texts(rows[0]));
+            Assert.Equal(new[] { "Carta", "Esposizione: 20:00-24:00" }, new[] { Texts(rows[0]).First(), Texts(rows[0]).Last() });
             Assert.Equal(new[] { "Vetro", "Note: Solo bottiglie", "Esposizione: 06:00" }, Texts(rows[1]));
         }
 

@@ -7,8 +7,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Android.App;
 using Android.Content;
+using Android.Content.PM;
 using Firebase.Messaging;
 using GoogleVisionBarCodeScanner;
 using IlRifiutologo.Droid;
@@ -45,9 +47,7 @@ namespace Launcher
                 else if (arg.Contains('='))
                     intent.PutExtra(arg.Substring(0, arg.IndexOf('=')), arg.Substring(arg.IndexOf('=') + 1));
             }
-            var activity = new MainActivity { Intent = intent };
-            activity.Create(null);
-            activity.Resume();
+            MainActivity activity = Start(intent);
             var screen = new Screen();
             Print(screen.Execute("show"));
             CardService card = null;
@@ -91,7 +91,15 @@ namespace Launcher
                         messaging.OnMessageReceived(new RemoteMessage(words.Skip(1).Where(w => w.Contains('=')).ToDictionary(w => w.Substring(0, w.IndexOf('=')), w => w.Substring(w.IndexOf('=') + 1))));
                         break;
                     case "link":
-                        activity.NewIntent(new Intent(Intent.ActionView) { Data = AUri.Parse(words[1]) });
+                        // As the OS does: a single-top activity that is open gets the intent, else a new one starts.
+                        var view = new Intent(Intent.ActionView) { Data = AUri.Parse(words[1]) };
+                        if (!activity.IsFinishing && typeof(MainActivity).GetCustomAttribute<ActivityAttribute>()?.LaunchMode == LaunchMode.SingleTop)
+                            activity.NewIntent(view);
+                        else
+                        {
+                            activity.Pause();
+                            activity = Start(view);
+                        }
                         break;
                     default:
                         Print(screen.Execute(line));
@@ -102,6 +110,14 @@ namespace Launcher
                 Print(screen.Execute("show"));
             }
             Stop(server);
+        }
+
+        static MainActivity Start(Intent intent)
+        {
+            var activity = new MainActivity { Intent = intent };
+            activity.Create(null);
+            activity.Resume();
+            return activity;
         }
 
         // Off the main thread: the server's awaits must not queue behind the screen's main-thread queue.

@@ -31,7 +31,9 @@ namespace Xamarin.Forms
 		public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle)
 		{
 			Context = activity;
-			Init();
+			// A later activity of the same process finds Forms set up already.
+			if (!IsInitialized || MainLooper.Instance.Thread != Thread.CurrentThread)
+				Init();
 		}
 
 		/// <summary>Makes the calling thread the main thread and sets up the core for it.</summary>

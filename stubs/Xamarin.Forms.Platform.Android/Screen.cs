@@ -166,7 +166,7 @@ namespace Xamarin.Forms.Platform.Android
 				Line("toolbar: " + string.Join(" ", bar.Select(b => "[" + b + "]")), null);
 			foreach (TabbedPage tabs in chain.OfType<TabbedPage>())
 			{
-				var names = tabs.Children.Select(tab => AddTarget(tab.Title, tab, () => tabs.CurrentPage = tab)).ToList();
+				var names = tabs.Children.Select(tab => AddTarget(FirstText(tab.Title, AutomationProperties.GetName(tab), Source(tab.IconImageSource), tab.GetType().Name), tab, () => tabs.CurrentPage = tab)).ToList();
 				Line("tabs: " + string.Join(" ", tabs.Children.Select((tab, i) => tab == tabs.CurrentPage ? "*" + names[i] + "*" : "[" + names[i] + "]")), null);
 			}
 			Show(top);

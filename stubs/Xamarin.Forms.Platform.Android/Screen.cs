@@ -253,14 +253,14 @@ namespace Xamarin.Forms.Platform.Android
 			target.Names.Add(name);
 		}
 
-		// Controls of other libraries: a picker-like one (DataSource/ItemsSource and SelectedItem), a check box
-		// (IsChecked), a button or text (Text, Command), an image (Source); else their children.
+		// Controls of other libraries: a picker-like one (DataSource/ItemsSource and SelectedItem), a map (Pins),
+		// a check box (IsChecked), an image (Source), a button or text (Text, Command); else their children.
 		bool ShowCustom(Element element)
 		{
 			Type type = element.GetType();
 			if (element is Layout || type.Namespace == "Xamarin.Forms")
 				return false;
-			object source = Get(element, "DataSource") ?? (element is Layout ? null : Get(element, "ItemsSource"));
+			object source = Get(element, "DataSource") ?? Get(element, "ItemsSource");
 			PropertyInfo checkedProperty = type.GetProperty("IsChecked");
 			string text = Get(element, "Text") as string;
 			if (source is IEnumerable items && !(source is string) && type.GetProperty("SelectedItem") != null)
@@ -269,6 +269,19 @@ namespace Xamarin.Forms.Platform.Android
 				List<string> names = items.Cast<object>().Select(i => Display(i, display)).ToList();
 				object selected = Get(element, "SelectedItem");
 				Input(element, FirstText(Get(element, "Watermark") as string, Get(element, "Placeholder") as string), Choice(selected == null ? text : Display(selected, display), names));
+				return true;
+			}
+			if (Get(element, "Pins") is IEnumerable pins)
+			{
+				// A map: its pins, each a tap on the map at the pin's position.
+				Line("<map>", element);
+				MethodInfo click = type.GetMethod("SendMapClicked");
+				foreach (object pin in pins.Cast<object>().ToList())
+				{
+					string address = Get(pin, "Address") as string;
+					Add("pin " + Get(pin, "Label") + (string.IsNullOrEmpty(address) ? "" : " - " + address), element,
+						click == null ? null : () => click.Invoke(element, new[] { Get(pin, "Position") }));
+				}
 				return true;
 			}
 			if (checkedProperty != null)

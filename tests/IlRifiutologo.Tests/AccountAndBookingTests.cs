@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using IlRifiutologo.Data;
 using IlRifiutologo.Net;
+using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -44,10 +45,20 @@ namespace IlRifiutologo.Tests
         public void LoginKeepsTheSessionAndAWrongPasswordIsRefused()
         {
             using var harness = new AppHarness();
-            harness.Start();
+            App app = harness.Start();
+            var root = new ContentPage();
+            app.MainPage = new NavigationPage(root);
+            Run(root.Navigation.PushAsync(new LoginPage(LoginKeys.SegnalazioniDecoro)));
 
-            Assert.Throws<LoginException>(() => Run(TorbetroServices.LoginAsync(Email, "sbagliata", App.ApplicationId)));
-            Assert.NotNull(LogIn());
+            harness.Screen.Execute("type Email " + Email);
+            harness.Screen.Execute("type Password sbagliata");
+            Assert.Contains("Login non riuscito", harness.Screen.Execute("tap LOGIN"));
+            harness.Screen.Execute("answer OK");
+            harness.Screen.Execute("type Password " + Password);
+            harness.Screen.Execute("tap LOGIN");
+
+            Assert.Same(root, harness.Screen.TopPage);
+            Assert.NotNull(Run(DataManager.CheckIsAlreadyLogged()));
             Assert.Equal("Mario Rossi", DataManager.LoginUserInfo.Nominativo);
         }
 

@@ -29,7 +29,7 @@ namespace IlRifiutologo.Droid
     /// Intents this activity accepts: a custom action, the "rifiutologo" scheme, and verified
     /// http/https App Links on the three path prefixes below.
     /// </summary>
-    [Activity(Label = "Il Rifiutologo", Theme = "@style/MainTheme", MainLauncher = true, Exported = true, LaunchMode = LaunchMode.SingleTop)]
+    [Activity(Label = "Il Rifiutologo", Theme = "@style/MainTheme", MainLauncher = true, Exported = true)]
     [IntentFilter(new string[] { "it.renleto.rifiutologo.MESSAGE" },
         Categories = new[] { "android.intent.category.DEFAULT" })]
     [IntentFilter(new[] { Android.Content.Intent.ActionView },

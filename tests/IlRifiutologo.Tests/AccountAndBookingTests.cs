@@ -34,6 +34,15 @@ namespace IlRifiutologo.Tests
 
         static void Run(Task task) => Run(task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }));
 
+        // The area the first start leaves chosen (Via Roma 3, Valmarena) and its data.
+        static void LoadArea()
+        {
+            Settings.Current.ComuneSelezionato = new Comune { Id = 1, Name = "Valmarena" };
+            Settings.Current.IndirizzoSelezionato = new Address { Id = 101 };
+            Settings.Current.NumeroCivicoSelezionato = new HouseNumber { Id = 1013 };
+            Run(SyncManager.LoadData());
+        }
+
         // Logs in as the login page keeps it, and returns the session's token.
         static string LogIn()
         {
@@ -119,7 +128,7 @@ namespace IlRifiutologo.Tests
         public void BulkyPickupIsBookedWithinTheLimits()
         {
             using var harness = new AppHarness();
-            harness.Start();
+            App app = harness.Start();
             string token = LogIn();
             Assert.Equal(string.Empty, Run(TorbetroServices.CanUserReserveAsync(1, false, token)));
             var config = Run(TorbetroServices.GetConfigurazioneRitiroASync(1, 101, 1013, false));
@@ -129,8 +138,10 @@ namespace IlRifiutologo.Tests
                 Run(TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, "3", 0, tooMany, null, token)));
             Assert.Equal(string.Empty, Run(TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, "3", 0, new List<int> { 1, 2 }, "Citofono Rossi", token)));
 
-            var booking = Assert.Single(Run(TorbetroServices.GetListaPrenotazioniAsync(token)));
-            Assert.True(booking.Stato < 3);
+            // The bookings page lists it among the active ones.
+            var home = new HomePrenotazioniViewModel(app.MainPage.Navigation);
+            Run(home.LoadData());
+            var booking = Assert.Single(home.Prenotazioni);
             Assert.Equal("VIA ROMA 3", booking.Indirizzo);
             Assert.NotEmpty(Run(TorbetroServices.CanUserReserveAsync(1, false, token)));
         }
@@ -139,7 +150,8 @@ namespace IlRifiutologo.Tests
         public void ARecyclingCentreSlotIsTakenUntilFullAndGivenBackOnRemoval()
         {
             using var harness = new AppHarness();
-            harness.Start();
+            App app = harness.Start();
+            LoadArea();
             string token = LogIn();
             FasciaOraria slot = Run(TorbetroServices.GetAgendaCdrAsync(token, 1)).First().FasciaOraria.First();
             var prodotti = Run(TorbetroServices.GetProdottiCdrAsync(token, 1, 1, false)).Select(p => p.Id).Take(1).ToList();
@@ -152,10 +164,15 @@ namespace IlRifiutologo.Tests
             }
 
             Assert.Throws<HttpRequestException>(() => Run(Book()));
-            var bookings = Run(TorbetroServices.GetListaPrenotazioniCdrAsync(token));
-            Assert.Equal(slot.PostiRimanenti, bookings.Count);
 
-            Run(TorbetroServices.RimuoviPrenotazioneCdrAsync(bookings[0].IdPrenotazione, token));
+            // The user's bookings page lists them and removes one after asking.
+            var home = new HomePrenotazioneCdrViewModel(app.MainPage.Navigation);
+            Run(home.LoadData());
+            Assert.Equal(slot.PostiRimanenti, home.PrenotazioniCdr.Count);
+            home.RimuoviPrenotazioneCommand.Execute(home.PrenotazioniCdr[0].IdPrenotazione);
+            harness.Screen.Settle();
+            harness.Screen.Execute("answer OK");
+            Assert.Equal(slot.PostiRimanenti - 1, home.PrenotazioniCdr.Count);
             Assert.Equal(1, Run(TorbetroServices.GetAgendaCdrAsync(token, 1)).First().FasciaOraria.First().PostiRimanenti);
         }
 
@@ -163,11 +180,18 @@ namespace IlRifiutologo.Tests
         public void GardenWasteUserIsRecognisedAndSendsARequest()
         {
             using var harness = new AppHarness();
-            harness.Start();
+            App app = harness.Start();
 
-            Assert.Null(Run(TorbetroServices.ActivateUtenzaBiomasse("3330000000", CodiceFiscale)));
-            var utenza = Run(TorbetroServices.ActivateUtenzaBiomasse("3331234567", CodiceFiscale));
-            Assert.Equal("2", utenza.ZonaRitiro);
+            var page = new AttivazioneUtenzaViewModel(app.MainPage.Navigation) { NumeroCellulare = "3330000000", CodiceFiscale = CodiceFiscale };
+            page.AttivaUtenzaCommand.Execute(null);
+            harness.Screen.Settle();
+            Assert.Contains("Verificare che i dati inseriti siano corretti", harness.Screen.Render());
+            harness.Screen.Execute("answer OK");
+            page.NumeroCellulare = "3331234567";
+            page.AttivaUtenzaCommand.Execute(null);
+            harness.Screen.Settle();
+            Assert.Contains("zona 2", page.DescrizioneRitiro);
+            var utenza = page.Biomasse;
             Assert.True(utenza.CanSendNewRequest);
 
             var updated = Run(TorbetroServices.SendBiomasseRequest(utenza.IdUtente, 2, null, 3, App.ApplicationId));
@@ -179,12 +203,22 @@ namespace IlRifiutologo.Tests
         public void SmartBinCardIsActivatedWithItsCertificateDeliveriesAndBins()
         {
             using var harness = new AppHarness();
-            harness.Start();
+            App app = harness.Start();
+            LoadArea();
 
-            var unknown = Run(TorbetroServices.ActivateNfcVirtualCard(App.ApplicationId, "88999999999999", CodiceFiscale, "Carta"));
-            Assert.False(unknown.Success);
-            Assert.False(string.IsNullOrEmpty(unknown.Message));
-            Assert.True(Run(TorbetroServices.ActivateNfcVirtualCard(App.ApplicationId, "88000000000017", CodiceFiscale, "Carta di casa")).Success);
+            // As the add-card page activates it: an unknown number is refused with the server's reason.
+            var page = new AggiungiCartaVirtualeViewModel(app.MainPage.Navigation) { NumeroCarta = "88999999999999", CodiceFiscale = CodiceFiscale };
+            bool? added = null;
+            page.OnClose += result => added = (bool)result;
+            page.AttivaCartaCommand.Execute(null);
+            harness.Screen.Settle();
+            Assert.Contains("Carta non trovata", harness.Screen.Render());
+            harness.Screen.Execute("answer OK");
+            Assert.Null(added);
+            page.NumeroCarta = "88000000000017";
+            page.AttivaCartaCommand.Execute(null);
+            harness.Screen.Settle();
+            Assert.True(added);
             var card = Assert.Single(Run(TorbetroServices.GetListVirtualCards(App.ApplicationId)));
             Assert.Equal(1, card.Stato);
 

@@ -26,16 +26,11 @@ namespace IlRifiutologo.Tests
             return harness;
         }
 
-        public static Xunit.Abstractions.ITestOutputHelper Out;
-        public ViewModelJobTests(Xunit.Abstractions.ITestOutputHelper o) { Out = o; }
         static string Do(AppHarness harness, params string[] commands)
         {
             string screen = null;
             foreach (string command in commands)
-            {
                 screen = harness.Screen.Execute(command);
-                Out.WriteLine("> " + command + "\n" + screen);
-            }
             return screen;
         }
 
@@ -96,18 +91,31 @@ namespace IlRifiutologo.Tests
             Assert.Contains(alerts.Alerts, a => a.Segnalazione);
         }
 
+        static SchedaBarcodeProdottoViewModel ScanBottle(AppHarness harness)
+        {
+            Do(harness, "tap Cerca un rifiuto", "tap barcode", "type NotUnderlinedEntry 8000000000017", "tap arrow_right_green");
+            return (SchedaBarcodeProdottoViewModel)harness.Screen.TopPage.BindingContext;
+        }
+
         [Fact]
-        public void AScannedProductsSheetShowsItsPartsAndAWrongSheetIsReported()
+        public void AScannedProductsSheetShowsItsParts()
         {
             using var harness = StartOnDashboard();
-            Do(harness, "tap Cerca un rifiuto", "tap barcode", "type NotUnderlinedEntry 8000000000017", "tap arrow_right_green");
-            var sheet = (SchedaBarcodeProdottoViewModel)harness.Screen.TopPage.BindingContext;
+            var sheet = ScanBottle(harness);
+
             string screen = harness.Screen.Render();
             Assert.All(new[] { "Bottiglia", "Tappo", "Etichetta" }, part => Assert.Contains(part, screen));
             Assert.NotNull(sheet.Articolo.Parts[0].MacroProdotto.Conferimenti.First(c => c.Tipo == TipoConferimento.PortaAPorta).GoToConferimentoCommand);
+        }
 
+        [Fact]
+        public void AWrongSheetReportReachesTheServer()
+        {
+            using var harness = StartOnDashboard();
+            ScanBottle(harness);
             Do(harness, "tap segnalazione");
             Assert.IsType<SchedaProdottoErratoPage>(harness.Screen.TopPage);
+
             Assert.Contains("Selezionare il tipo di errore", Do(harness, "tap INVIA SEGNALAZIONE"));
             Do(harness, "answer OK", "tap MATERIALE SBAGLIATO", "type Dettaglio errore Il tappo è di metallo");
             Assert.Contains("Segnalazione inviata con successo.", Do(harness, "tap INVIA SEGNALAZIONE"));

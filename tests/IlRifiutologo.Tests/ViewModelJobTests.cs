@@ -53,6 +53,8 @@ namespace IlRifiutologo.Tests
             Assert.IsType<SpazzinoQuartierePage>(harness.Screen.TopPage);
             Do(harness, "back", "tap " + home.TitoloPageAssistenza);
             Assert.IsType<InformativaTqrifPage>(harness.Screen.TopPage);
+            Do(harness, "back", "tap Valmarena");
+            Assert.IsType<ImpostazioniPage>(harness.Screen.TopPage);
         }
 
         [Fact]

@@ -26,6 +26,9 @@ namespace IlRifiutologo.Tests
             DataFolder = Path.Combine(Path.GetTempPath(), "rifiutologo-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("RIFIUTOLOGO_DATA", DataFolder);
+            // The phone's documents folder (where CertificateManager keeps the card's certificate) is the app's own.
+            Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", DataFolder);
             Forms.Init();
             Screen = new Screen();
         }

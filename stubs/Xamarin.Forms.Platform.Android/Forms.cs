@@ -166,7 +166,7 @@ namespace Xamarin.Forms.Platform.Android
 
 		public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => s_http.GetStreamAsync(uri, cancellationToken);
 
-		public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on this screen");
+		public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStorage();
 
 		public void OpenUriAction(Uri uri)
 		{
@@ -213,5 +213,29 @@ namespace Xamarin.Forms.Platform.Android
 	class SystemResourcesProvider : ISystemResourcesProvider
 	{
 		public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+	}
+
+	/// <summary>The app's isolated storage (the image cache of UriImageSource): a folder under the data folder.</summary>
+	class FolderStorage : IIsolatedStorageFile
+	{
+		static string Full(string path)
+		{
+			string data = Environment.GetEnvironmentVariable("RIFIUTOLOGO_DATA");
+			if (string.IsNullOrEmpty(data))
+				data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IlRifiutologo");
+			return Path.Combine(data, "IsolatedStorage", path);
+		}
+
+		public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+		public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+		public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+		public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)File.GetLastWriteTime(Full(path)));
+
+		public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+		public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
 	}
 }

@@ -1,8 +1,8 @@
 // Stand-in for Akavache (and Akavache.Sqlite3): the app's persistent key-value caches. UserAccount
 // and Secure are two separate stores, each one JSON file (values serialized with Newtonsoft.Json)
-// under the app's data folder: the folder named by RIFIUTOLOGO_DATA, else "IlRifiutologo" under
-// the user's local application data. They survive a restart. Secure is kept apart only: its
-// encryption is the device keystore's part and is not done here.
+// under the app's data folder (the Essentials stand-in's FileSystem.AppDataDirectory). They survive
+// a restart. Secure is kept apart only: its encryption is the device keystore's part and is not
+// done here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,10 +47,7 @@ namespace Akavache
 
 		private static string FilePath(string name)
 		{
-			var folder = Environment.GetEnvironmentVariable("RIFIUTOLOGO_DATA");
-			if (string.IsNullOrEmpty(folder))
-				folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IlRifiutologo");
-			return Path.Combine(folder, "Akavache", name);
+			return Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "Akavache", name);
 		}
 	}
 

@@ -36,12 +36,7 @@ namespace Launcher
                 server.StartAsync().GetAwaiter().GetResult();
                 Environment.SetEnvironmentVariable("RIFIUTOLOGO_API_URL", server.Urls.First());
             }
-            string data = Environment.GetEnvironmentVariable("RIFIUTOLOGO_DATA");
-            if (string.IsNullOrEmpty(data))
-            {
-                data = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IlRifiutologo");
-                Environment.SetEnvironmentVariable("RIFIUTOLOGO_DATA", data);
-            }
+            string data = FileSystem.AppDataDirectory;
             // The phone's documents folder (where CertificateManager keeps the card's certificate) is the app's own.
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "Documents"));
             Environment.SetEnvironmentVariable("HOME", data);

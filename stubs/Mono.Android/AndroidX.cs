@@ -41,14 +41,15 @@ namespace AndroidX.Core.App
 
         public class Builder : Java.Lang.Object
         {
-            readonly string channelId;
             string title, text;
-            int smallIcon, color;
             PendingIntent contentIntent;
 
-            public Builder(Context context, string channelId) => this.channelId = channelId;
+            public Builder(Context context, string channelId)
+            {
+            }
 
-            public Builder SetSmallIcon(int icon) { smallIcon = icon; return this; }
+            // The icon and colour tints only change how the bar draws it.
+            public Builder SetSmallIcon(int icon) => this;
 
             public Builder SetContentTitle(string title) { this.title = title; return this; }
 
@@ -64,9 +65,9 @@ namespace AndroidX.Core.App
 
             public Builder SetColorized(bool colorize) => this;
 
-            public Builder SetColor(int argb) { color = argb; return this; }
+            public Builder SetColor(int argb) => this;
 
-            public Notification Build() => new Notification(channelId, title, text, smallIcon, color, contentIntent);
+            public Notification Build() => new Notification(title, text, contentIntent);
         }
     }
 }

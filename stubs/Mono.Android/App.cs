@@ -68,11 +68,12 @@ namespace Android.App
         // The intent that started the activity; the host sets it before Create.
         public Intent Intent { get; set; } = new Intent();
 
-        public int ThemeResId { get; private set; }
-
         public bool IsFinishing { get; private set; }
 
-        public void SetTheme(int resId) => ThemeResId = resId;
+        // The host draws no pixels, so the theme is not kept.
+        public void SetTheme(int resId)
+        {
+        }
 
         public void Finish() => IsFinishing = true;
 
@@ -147,40 +148,30 @@ namespace Android.App
 
     public class NotificationChannel : Java.Lang.Object
     {
+        // Channels and their lights only change how the bar sorts and draws notifications.
         public NotificationChannel(string id, string name, NotificationImportance importance)
         {
-            Id = id;
-            Name = name;
-            Importance = importance;
         }
 
-        public string Id { get; }
-        public string Name { get; }
-        public NotificationImportance Importance { get; }
-        public bool LightsEnabled { get; private set; }
         public int LightColor { get; set; }
 
-        public void EnableLights(bool lights) => LightsEnabled = lights;
+        public void EnableLights(bool lights)
+        {
+        }
     }
 
     public class Notification : Java.Lang.Object
     {
-        internal Notification(string channelId, string title, string text, int smallIcon, int color, PendingIntent contentIntent)
+        internal Notification(string title, string text, PendingIntent contentIntent)
         {
-            ChannelId = channelId;
             Title = title;
             Text = text;
-            SmallIcon = smallIcon;
-            Color = color;
             ContentIntent = contentIntent;
         }
 
         public int Id { get; internal set; }
-        public string ChannelId { get; }
         public string Title { get; }
         public string Text { get; }
-        public int SmallIcon { get; }
-        public int Color { get; }
         public PendingIntent ContentIntent { get; }
     }
 
@@ -192,12 +183,11 @@ namespace Android.App
         // with the id of an earlier one takes its place (Notification.Id).
         public static List<Notification> Posted { get; } = new List<Notification>();
 
-        public static Dictionary<string, NotificationChannel> Channels { get; } = new Dictionary<string, NotificationChannel>();
-
         public static NotificationManager FromContext(Context context) => Instance;
 
-        // Creating a channel that exists keeps the existing one, as on a phone.
-        public void CreateNotificationChannel(NotificationChannel channel) => Channels.TryAdd(channel.Id, channel);
+        public void CreateNotificationChannel(NotificationChannel channel)
+        {
+        }
 
         public void Notify(int id, Notification notification)
         {

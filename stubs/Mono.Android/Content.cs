@@ -65,12 +65,12 @@ namespace Android.Content
             Data = uri;
         }
 
-        public Intent(Context packageContext, Type type) => Component = type;
+        // The class the intent names is not kept: the host starts the app's only activity.
+        public Intent(Context packageContext, Type type)
+        {
+        }
 
         public string Action { get; set; }
-
-        // The activity or service class the intent names, if any.
-        public Type Component { get; }
 
         public ActivityFlags Flags { get; private set; }
 

@@ -210,8 +210,6 @@ namespace Android.Graphics
 
         public static Color Transparent => new Color(0);
 
-        public int ToArgb() => argb;
-
         public static implicit operator int(Color color) => color.argb;
     }
 

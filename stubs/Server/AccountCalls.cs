@@ -330,7 +330,7 @@ namespace Server
             Post(app, "GetListCassonettiSmartyAsync", b =>
             {
                 double lat = (double)Arg(b, "Latitude"), lon = (double)Arg(b, "Longitude");
-                return data["CassonettiSmarty"].Select(x => (Batteria: x, Metri: Distance(lat, lon, (double)x["Latitudine"], (double)x["Longitudine"])))
+                return data["CassonettiSmarty"].Select(x => (Batteria: x, Metri: ServerApp.Metres(lat, lon, (double)x["Latitudine"], (double)x["Longitudine"])))
                     .Where(x => x.Metri <= (int)Arg(b, "RaggioMetri")).OrderBy(x => x.Metri).Select(x => x.Batteria);
             });
 
@@ -484,16 +484,6 @@ namespace Server
                 .Where(c => card(c) && string.Equals((string)c["CodiceFiscale"], Str(body, "CodiceFiscale"), StringComparison.OrdinalIgnoreCase) && (DateTime)c["Data"] >= from && (DateTime)c["Data"] < to)
                 .OrderByDescending(c => (DateTime)c["Data"])
                 .Select(c => new JObject { ["TipoDispositivo"] = c["TipoDispositivo"], ["NumeroCarta"] = c["NumeroCarta"], ["DataConferimento"] = ((DateTime)c["Data"]).ToString("dd/MM/yyyy HH:mm"), ["VolumeConferimento"] = c["VolumeConferimento"] });
-        }
-
-        /// <summary>
-        /// Metres between two positions (haversine).
-        /// </summary>
-        private static double Distance(double lat1, double lon1, double lat2, double lon2)
-        {
-            double dLat = (lat2 - lat1) * Math.PI / 180, dLon = (lon2 - lon1) * Math.PI / 180;
-            double a = Math.Pow(Math.Sin(dLat / 2), 2) + Math.Cos(lat1 * Math.PI / 180) * Math.Cos(lat2 * Math.PI / 180) * Math.Pow(Math.Sin(dLon / 2), 2);
-            return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
 
         private static byte[] CopyTo(byte[] source, byte[] target)

@@ -15,12 +15,15 @@ namespace Server
 
     public static class DataCalls
     {
+        /// <summary>What the last server built received: new-article descriptions, wrong-article reports, messages to the sweeper.</summary>
+        public static List<JObject> Received { get; private set; }
+
         public static void Map(WebApplication app, JObject data)
         {
             var reports = new List<JObject>();
             var registrations = new Dictionary<string, JObject>();
             var subscriptions = new Dictionary<string, JObject>();
-            var received = new List<JObject>();
+            var received = Received = new List<JObject>();
 
             JObject Find(string table, JToken id) => data[table].Children<JObject>().FirstOrDefault(x => id != null && x["Id"].ToString() == id.ToString());
             JToken Arg(JObject body, string name) => ServerApp.Arg(body, name);
@@ -73,20 +76,13 @@ namespace Server
 
             JObject ComuneOfStreet(JObject street) => street == null ? null : Find("Comuni", street["IdComune"]);
 
-            double Km(double lat1, double lon1, double lat2, double lon2)
-            {
-                double r = Math.PI / 180, dLat = (lat2 - lat1) * r, dLon = (lon2 - lon1) * r;
-                double h = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(lat1 * r) * Math.Cos(lat2 * r) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
-                return 6371 * 2 * Math.Atan2(Math.Sqrt(h), Math.Sqrt(1 - h));
-            }
-
             // The street (and house number) nearest to a position, within 5 km.
             (JObject Street, JObject Civico) Nearest(double lat, double lon)
             {
                 var places = data["Indirizzi"].Children<JObject>()
                     .SelectMany(s => s["Civici"].Children<JObject>().Select(c => (Street: s, Civico: c, Point: c)).Prepend((Street: s, Civico: (JObject)null, Point: s)));
-                var best = places.OrderBy(x => Km(lat, lon, (double)x.Point["Latitudine"], (double)x.Point["Longitudine"])).FirstOrDefault();
-                return best.Point != null && Km(lat, lon, (double)best.Point["Latitudine"], (double)best.Point["Longitudine"]) <= 5 ? (best.Street, best.Civico) : (null, null);
+                var best = places.OrderBy(x => ServerApp.Metres(lat, lon, (double)x.Point["Latitudine"], (double)x.Point["Longitudine"])).FirstOrDefault();
+                return best.Point != null && ServerApp.Metres(lat, lon, (double)best.Point["Latitudine"], (double)best.Point["Longitudine"]) <= 5000 ? (best.Street, best.Civico) : (null, null);
             }
 
             JObject AlertOfReport(JObject r) => new JObject

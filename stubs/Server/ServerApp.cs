@@ -7,6 +7,7 @@ namespace Server
     using Microsoft.AspNetCore.Builder;
     using Microsoft.AspNetCore.Hosting;
     using Microsoft.AspNetCore.Http;
+    using Microsoft.Extensions.DependencyInjection;
     using Microsoft.Extensions.Logging;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
@@ -22,8 +23,10 @@ namespace Server
             WebApplicationBuilder builder = WebApplication.CreateBuilder();
             builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
             builder.Logging.ClearProviders();
-            WebApplication app = builder.Build();
             JObject data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
+            // The host (a test) may change the data through app.Services, e.g. App.Maintenance.
+            builder.Services.AddSingleton(data);
+            WebApplication app = builder.Build();
             DataCalls.Map(app, data);
             AccountCalls.Map(app, data);
             return app;
@@ -46,6 +49,16 @@ namespace Server
 
                 return Results.Content(JsonConvert.SerializeObject(result), "application/json");
             });
+        }
+
+        /// <summary>
+        /// Metres between two positions (haversine).
+        /// </summary>
+        public static double Metres(double lat1, double lon1, double lat2, double lon2)
+        {
+            double dLat = (lat2 - lat1) * Math.PI / 180, dLon = (lon2 - lon1) * Math.PI / 180;
+            double a = Math.Pow(Math.Sin(dLat / 2), 2) + Math.Cos(lat1 * Math.PI / 180) * Math.Cos(lat2 * Math.PI / 180) * Math.Pow(Math.Sin(dLon / 2), 2);
+            return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
-// Stand-in for Xamarin.Essentials (the phone's device services): the app's private data folder,
-// where Preferences and SecureStorage keep their files. It is the folder named by the environment
-// variable RIFIUTOLOGO_DATA, else "IlRifiutologo" under the user's local application data.
+// Stand-in for Xamarin.Essentials FileSystem (the phone's device services): the app's private data
+// folder, FileSystem.AppDataDirectory, where Preferences and SecureStorage (AppData) and the other
+// stand-ins keep their files. It is the folder named by the environment variable RIFIUTOLOGO_DATA,
+// else "IlRifiutologo" under the user's local application data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,11 +9,9 @@ using System.Text.Json;
 
 namespace Xamarin.Essentials
 {
-    internal static class AppData
+    public static class FileSystem
     {
-        static readonly object gate = new object();
-
-        public static string Folder
+        public static string AppDataDirectory
         {
             get
             {
@@ -23,6 +22,11 @@ namespace Xamarin.Essentials
                 return folder;
             }
         }
+    }
+
+    internal static class AppData
+    {
+        static readonly object gate = new object();
 
         // One JSON object of string values per file, read on each access so a second start (or
         // another folder) sees what is on disk.
@@ -41,13 +45,13 @@ namespace Xamarin.Essentials
                     values.Remove(key);
                 else
                     values[key] = value;
-                File.WriteAllText(Path.Combine(Folder, file), JsonSerializer.Serialize(values));
+                File.WriteAllText(Path.Combine(FileSystem.AppDataDirectory, file), JsonSerializer.Serialize(values));
             }
         }
 
         static Dictionary<string, string> Load(string file)
         {
-            var path = Path.Combine(Folder, file);
+            var path = Path.Combine(FileSystem.AppDataDirectory, file);
             return File.Exists(path)
                 ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path))
                 : new Dictionary<string, string>();

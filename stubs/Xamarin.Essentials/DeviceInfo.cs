@@ -7,10 +7,6 @@ namespace Xamarin.Essentials
 {
     public enum NetworkAccess
     {
-        Unknown,
-        None,
-        Local,
-        ConstrainedInternet,
         Internet,
     }
 

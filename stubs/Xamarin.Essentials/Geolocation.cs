@@ -9,11 +9,7 @@ namespace Xamarin.Essentials
 {
     public enum GeolocationAccuracy
     {
-        Default,
-        Lowest,
-        Low,
         Medium,
-        High,
         Best,
     }
 
@@ -35,15 +31,10 @@ namespace Xamarin.Essentials
 
     public class GeolocationRequest
     {
+        // The fix is the host's position at once, whatever accuracy and timeout are asked.
         public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout)
         {
-            DesiredAccuracy = accuracy;
-            Timeout = timeout;
         }
-
-        public GeolocationAccuracy DesiredAccuracy { get; set; }
-
-        public TimeSpan Timeout { get; set; }
     }
 
     public static class Geolocation

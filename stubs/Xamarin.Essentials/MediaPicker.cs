@@ -1,6 +1,6 @@
-// Stand-in for Xamarin.Essentials MediaPicker: the camera "takes" the picture at MediaPicker.PhotoPath;
-// by default the blank placeholder camera-placeholder.png in the app's data folder, the same file
-// Plugin.Media's stand-in hands out (whichever asks first writes it).
+// Stand-in for Xamarin.Essentials MediaPicker: the camera "takes" the picture at MediaPicker.PhotoPath,
+// the blank placeholder camera-placeholder.png in the app's data folder (Plugin.Media's stand-in
+// hands out the same file).
 using System.IO;
 using System.Threading.Tasks;
 
@@ -17,23 +17,16 @@ namespace Xamarin.Essentials
             0x42, 0x60, 0x82,
         };
 
-        static string photoPath;
-
-        // Host hook: the file the camera sees.
+        // The file the camera sees: a blank placeholder, written once into the app's data folder.
         public static string PhotoPath
         {
             get
             {
-                if (photoPath == null)
-                {
-                    var blank = Path.Combine(AppData.Folder, "camera-placeholder.png");
-                    if (!File.Exists(blank))
-                        File.WriteAllBytes(blank, BlankPng);
-                    return blank;
-                }
-                return photoPath;
+                var blank = Path.Combine(FileSystem.AppDataDirectory, "camera-placeholder.png");
+                if (!File.Exists(blank))
+                    File.WriteAllBytes(blank, BlankPng);
+                return blank;
             }
-            set => photoPath = value;
         }
 
         public static Task<FileResult> CapturePhotoAsync() => Task.FromResult(new FileResult(PhotoPath));

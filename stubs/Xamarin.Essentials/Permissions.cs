@@ -8,10 +8,7 @@ namespace Xamarin.Essentials
     public enum PermissionStatus
     {
         Unknown,
-        Denied,
-        Disabled,
         Granted,
-        Restricted,
     }
 
     public class PermissionException : UnauthorizedAccessException

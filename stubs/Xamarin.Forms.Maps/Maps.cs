@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms.Maps: the map view with its pins and visible region, positions,
-// distances and spans (the arithmetic is real), and the geocoder. The geocoder stands in for a
+// distances (compared by metres) and spans, and the geocoder. The geocoder stands in for a
 // geocoding service: it asks the back-end stand-in at RIFIUTOLOGO_API_URL, which answers from the
 // street addresses and positions it holds (POST /Geocode {"Address"} -> [{"Latitude","Longitude"}],
 // POST /ReverseGeocode {"Latitude","Longitude"} -> ["address", ...]); an address it does not hold

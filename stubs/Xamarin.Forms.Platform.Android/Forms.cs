@@ -22,9 +22,6 @@ namespace Xamarin.Forms
 
 		public static bool IsInitialized { get; private set; }
 
-		/// <summary>The links the app asked the OS to open (Device.OpenUri), oldest first.</summary>
-		public static List<Uri> OpenedUris { get; } = new List<Uri>();
-
 		/// <summary>The activity Forms was initialised with.</summary>
 		public static global::Android.Content.Context Context { get; private set; }
 
@@ -168,11 +165,8 @@ namespace Xamarin.Forms.Platform.Android
 
 		public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStorage();
 
-		public void OpenUriAction(Uri uri)
-		{
-			lock (Forms.OpenedUris)
-				Forms.OpenedUris.Add(uri);
-		}
+		// Device.OpenUri: recorded with the Essentials stand-in's opened links, which the host shows.
+		public void OpenUriAction(Uri uri) => Xamarin.Essentials.Launcher.Opened.Add(uri.OriginalString);
 
 		public void StartTimer(TimeSpan interval, Func<bool> callback)
 		{
@@ -218,13 +212,7 @@ namespace Xamarin.Forms.Platform.Android
 	/// <summary>The app's isolated storage (the image cache of UriImageSource): a folder under the data folder.</summary>
 	class FolderStorage : IIsolatedStorageFile
 	{
-		static string Full(string path)
-		{
-			string data = Environment.GetEnvironmentVariable("RIFIUTOLOGO_DATA");
-			if (string.IsNullOrEmpty(data))
-				data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IlRifiutologo");
-			return Path.Combine(data, "IsolatedStorage", path);
-		}
+		static string Full(string path) => Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "IsolatedStorage", path);
 
 		public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
 

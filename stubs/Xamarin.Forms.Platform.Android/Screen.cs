@@ -35,7 +35,6 @@ namespace Xamarin.Forms.Platform.Android
 		StringBuilder _text;
 		string _lastLabel;
 		int _errorsShown;
-		int _urisShown;
 
 		/// <summary>The back button; the activity sets it to its own OnBackPressed.</summary>
 		public static Action BackButton { get; set; }
@@ -118,7 +117,7 @@ namespace Xamarin.Forms.Platform.Android
 			}
 		}
 
-		/// <summary>The screen as text: errors and opened links, a dialog on screen, then the page on top.</summary>
+		/// <summary>The screen as text: errors, a dialog on screen, then the page on top.</summary>
 		public string Render()
 		{
 			_targets.Clear();
@@ -127,9 +126,6 @@ namespace Xamarin.Forms.Platform.Android
 			_lastLabel = null;
 			for (; _errorsShown < PlatformState.Errors.Count; _errorsShown++)
 				Line("! error: " + PlatformState.Errors[_errorsShown].GetType().Name + ": " + PlatformState.Errors[_errorsShown].Message, null);
-			lock (Forms.OpenedUris)
-				for (; _urisShown < Forms.OpenedUris.Count; _urisShown++)
-					Line("-> opened " + Forms.OpenedUris[_urisShown], null);
 			if (PlatformState.Closed)
 			{
 				Line("(the app is closed)", null);
@@ -273,14 +269,16 @@ namespace Xamarin.Forms.Platform.Android
 			}
 			if (Get(element, "Pins") is IEnumerable pins)
 			{
-				// A map: its pins, each a tap on the map at the pin's position.
+				// A map: its pins, each a tap on the map at the pin's position; a pin that can raise its
+				// selection (the app's CustomPin, whose map renderer the first commit lacks) raises it instead.
 				Line("<map>", element);
 				MethodInfo click = type.GetMethod("SendMapClicked");
 				foreach (object pin in pins.Cast<object>().ToList())
 				{
 					string address = Get(pin, "Address") as string;
+					MethodInfo select = pin.GetType().GetMethod("RaiseSelectedPinEvent");
 					Add("pin " + Get(pin, "Label") + (string.IsNullOrEmpty(address) ? "" : " - " + address), element,
-						click == null ? null : () => click.Invoke(element, new[] { Get(pin, "Position") }));
+						select != null ? () => select.Invoke(pin, null) : click == null ? null : () => click.Invoke(element, new[] { Get(pin, "Position") }));
 				}
 				return true;
 			}

@@ -24,6 +24,8 @@ namespace IlRifiutologo.Tests
             activity.Create(null);
             activity.Resume();
             harness.Screen.Settle();
+            if (harness.Screen.TopPage is BannerPage)
+                harness.Screen.Execute("tap chiudi");
         }
 
         // What a first start leaves chosen: Via Roma 1, Valmarena.
@@ -33,6 +35,7 @@ namespace IlRifiutologo.Tests
             Settings.Current.ComuneSelezionato = new Comune { Id = 1, Name = "Valmarena" };
             Settings.Current.IndirizzoSelezionato = new Address { Id = 101 };
             Settings.Current.NumeroCivicoSelezionato = new HouseNumber { Id = 1011 };
+            App.IsLoaded = false;
         }
 
         [Fact]

@@ -22,6 +22,7 @@ namespace IlRifiutologo.Tests
             Settings.Current.CategoriaAziendaSelezionata = null;
             App.IsLoaded = false;
             harness.Start();
+            harness.Screen.Execute("tap chiudi");
             Assert.IsType<DashboardPage>(harness.Screen.TopPage);
             return harness;
         }

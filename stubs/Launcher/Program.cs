@@ -36,6 +36,8 @@ namespace Launcher
                 server.StartAsync().GetAwaiter().GetResult();
                 Environment.SetEnvironmentVariable("RIFIUTOLOGO_API_URL", server.Urls.First());
             }
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("RIFIUTOLOGO_MAPS_URL")))
+                Environment.SetEnvironmentVariable("RIFIUTOLOGO_MAPS_URL", Environment.GetEnvironmentVariable("RIFIUTOLOGO_API_URL"));
             string data = FileSystem.AppDataDirectory;
             // The phone's documents folder (where CertificateManager keeps the card's certificate) is the app's own.
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "Documents"));

@@ -29,6 +29,8 @@ namespace Server
             WebApplication app = builder.Build();
             DataCalls.Map(app, data);
             AccountCalls.Map(app, data);
+            // Also the static-map service that GoogleServices.GetStaticMap asks (RIFIUTOLOGO_MAPS_URL): a blank 1x1 PNG.
+            app.MapGet("/maps/api/staticmap", () => Results.Bytes(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII="), "image/png"));
             return app;
         }
 

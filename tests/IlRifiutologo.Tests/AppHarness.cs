@@ -23,6 +23,7 @@ namespace IlRifiutologo.Tests
             Server = global::Server.ServerApp.Build("0");
             Server.StartAsync().GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("RIFIUTOLOGO_API_URL", Server.Urls.First());
+            Environment.SetEnvironmentVariable("RIFIUTOLOGO_MAPS_URL", Server.Urls.First());
             DataFolder = Path.Combine(Path.GetTempPath(), "rifiutologo-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("RIFIUTOLOGO_DATA", DataFolder);

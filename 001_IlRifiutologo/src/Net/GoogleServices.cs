@@ -20,7 +20,8 @@ namespace IlRifiutologo.Net
 
 				// Replace turns a decimal comma from cultures such as Italian into the dot the URL
 				// needs, e.g. 45,46 becomes 45.46.
-				var imageUrl = "https://maps.googleapis.com/maps/api/staticmap?center="
+				// RIFIUTOLOGO_MAPS_URL points the map service elsewhere (the stand-in on this machine).
+				var imageUrl = (Environment.GetEnvironmentVariable("RIFIUTOLOGO_MAPS_URL") ?? "https://maps.googleapis.com") + "/maps/api/staticmap?center="
 								  + latitude.ToString().Replace(",", ".")
 								  + "," + longitude.ToString().Replace(",", ".")
 								  + "&zoom=16"

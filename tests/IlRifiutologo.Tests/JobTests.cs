@@ -70,20 +70,18 @@ namespace IlRifiutologo.Tests
         public void AWasteItemsDisposalOptionsOpenTheirPages()
         {
             using var harness = StartOnDashboard();
-            Do(harness, "tap Cerca un rifiuto", "type SearchBar divano", "tap Divano");
-            Assert.IsType<SchedaProdottoPage>(harness.Screen.TopPage);
-            Assert.Contains("pin Stazione ecologica di Valmarena", Do(harness, "tap Stazione ecologica"));
+            Do(harness, "tap Cerca un rifiuto", "type SearchBar bottiglia", "tap Bottiglia di plastica", "tap Porta a porta, sacco giallo");
+            Assert.IsType<CalendarioPage>(harness.Screen.TopPage);
+            Assert.Contains("Svuotare i contenitori.", Do(harness, "back", "tap Plastica e lattine"));
+            Assert.IsType<SchedaDescrizioneMacroprodottoPage>(harness.Screen.TopPage);
+
+            Do(harness, "back", "back", "type SearchBar divano");
+            WaitForDoubleTapGuard();
+            Assert.Contains("pin Stazione ecologica di Valmarena", Do(harness, "tap Divano", "tap Stazione ecologica"));
             Assert.IsType<ConferimentiMappaPage>(harness.Screen.TopPage);
             WaitForDoubleTapGuard();
             Do(harness, "back", "tap Ritiro a domicilio su prenotazione");
             Assert.IsType<InformazioniRitiroPage>(harness.Screen.TopPage);
-
-            Do(harness, "back", "back", "type SearchBar bottiglia", "tap Bottiglia di plastica");
-            WaitForDoubleTapGuard();
-            Assert.Contains("Svuotare i contenitori.", Do(harness, "tap Plastica e lattine"));
-            Assert.IsType<SchedaDescrizioneMacroprodottoPage>(harness.Screen.TopPage);
-            Do(harness, "back", "tap Porta a porta, sacco giallo");
-            Assert.IsType<CalendarioPage>(harness.Screen.TopPage);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Xamarin.Forms;
@@ -31,6 +32,9 @@ namespace IlRifiutologo.Tests
             Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
             Environment.SetEnvironmentVariable("HOME", DataFolder);
             Forms.Init();
+            // A new phone remembers no taps: clear NavigationExtensions' static 2-second guard.
+            object guard = typeof(NavigationExtensions).GetField("_lastClickTimeDictionary", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            ((System.Collections.IDictionary)guard.GetType().GetField("_cache", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(guard)).Clear();
             Screen = new Screen();
         }
 

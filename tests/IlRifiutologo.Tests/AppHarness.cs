@@ -52,6 +52,52 @@ namespace IlRifiutologo.Tests
             return app;
         }
 
+        /// <summary>A phone whose first start chose Valmarena, Via Roma 1 (stubs/Server/data.json), not started yet.</summary>
+        public static AppHarness OnValmarena()
+        {
+            var harness = new AppHarness();
+            Settings.Current.IsFirstRun = false;
+            Settings.Current.TipoUtenza = TipoUtenza.Privato;
+            Settings.Current.ComuneSelezionato = new Comune { Id = 1, Name = "Valmarena" };
+            Settings.Current.IndirizzoSelezionato = new Address { Id = 101, Indirizzo = "Via Roma" };
+            Settings.Current.NumeroCivicoSelezionato = new HouseNumber { Id = 1013, NumeroCivico = "1" };
+            Settings.Current.CategoriaAziendaSelezionata = null;
+            App.IsLoaded = false;
+            return harness;
+        }
+
+        /// <summary>That phone started, its area's banner closed: the home page.</summary>
+        public static AppHarness StartOnDashboard()
+        {
+            var harness = OnValmarena();
+            harness.Start();
+            if (harness.Screen.TopPage is BannerPage)
+                harness.Screen.Execute("tap chiudi");
+            Assert.IsType<DashboardPage>(harness.Screen.TopPage);
+            return harness;
+        }
+
+        /// <summary>Runs the screen's commands in turn and returns the last screen.</summary>
+        public string Do(params string[] commands)
+        {
+            string screen = null;
+            foreach (string command in commands)
+                screen = Screen.Execute(command);
+            return screen;
+        }
+
+        /// <summary>Awaits a task of the app while the main thread runs its continuations, as the phone would.</summary>
+        public static T Run<T>(Task<T> task)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!task.IsCompleted && clock.ElapsedMilliseconds < 30000)
+                MainLooper.Instance.RunOne(10);
+            Assert.True(task.IsCompleted, "the call did not end");
+            return task.GetAwaiter().GetResult();
+        }
+
+        public static void Run(Task task) => Run(task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }));
+
         public void Dispose()
         {
             // Off the main thread: the server's awaits must not queue behind the screen's main-thread queue.

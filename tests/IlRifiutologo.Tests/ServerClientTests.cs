@@ -13,16 +13,6 @@ namespace IlRifiutologo.Tests
     /// </summary>
     public class ServerClientTests
     {
-        // Awaits a task of the app while the main thread is pumped, as the phone would.
-        static T Run<T>(AppHarness harness, Task<T> task)
-        {
-            for (int i = 0; i < 20 && !task.IsCompleted; i++)
-                harness.Screen.Settle();
-            return task.GetAwaiter().GetResult();
-        }
-
-        static void Run(AppHarness harness, Task task) => Run(harness, task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }));
-
         // Starts the app and chooses an area, as the first start leaves it.
         static AppHarness StartIn(int idComune, string comune, int idIndirizzo, int? idCivico, TipoUtenza tipo = TipoUtenza.Privato)
         {
@@ -45,7 +35,7 @@ namespace IlRifiutologo.Tests
 
             Assert.Contains("Comune, indirizzo o civico non trovati", harness.Screen.Render());
             harness.Screen.Execute("answer OK");
-            Run(harness, load);
+            AppHarness.Run(load);
             Assert.Null(Settings.Current.ComuneSelezionato);
             Assert.Null(Settings.Current.IndirizzoSelezionato);
         }
@@ -54,12 +44,12 @@ namespace IlRifiutologo.Tests
         public void TheAreaDataAndLookupsLoadForTheChosenAddress()
         {
             using var harness = StartIn(1, "Valmarena", 101, 1013);
-            Assert.Equal(new[] { "Valmarena", "Lagosecco" }, Run(harness, TorbetroServices.GetComuni()).Select(c => c.Name));
-            Assert.Equal(new[] { "1", "3", "5A" }, Run(harness, TorbetroServices.GetCivici(101)).Select(c => c.NumeroCivico));
-            Assert.Empty(Run(harness, TorbetroServices.GetCivici(103)));
-            Assert.Empty(Run(harness, TorbetroServices.GetCategorieAziende(201, null)));
+            Assert.Equal(new[] { "Valmarena", "Lagosecco" }, AppHarness.Run(TorbetroServices.GetComuni()).Select(c => c.Name));
+            Assert.Equal(new[] { "1", "3", "5A" }, AppHarness.Run(TorbetroServices.GetCivici(101)).Select(c => c.NumeroCivico));
+            Assert.Empty(AppHarness.Run(TorbetroServices.GetCivici(103)));
+            Assert.Empty(AppHarness.Run(TorbetroServices.GetCategorieAziende(201, null)));
 
-            Run(harness, SyncManager.LoadData());
+            AppHarness.Run(SyncManager.LoadData());
 
             UserData data = DataManager.UserData;
             Assert.Equal(Aziende.Torbetro, data.Comune.Azienda.Id);
@@ -74,24 +64,24 @@ namespace IlRifiutologo.Tests
         public void ABarcodeShowsItsPartsOrSaysWhyNot()
         {
             using var harness = StartIn(1, "Valmarena", 101, null);
-            Articolo bottle = Run(harness, TorbetroServices.GetProduct("08000000000017", 1, 101, null, false, "Android", "1", "app", "app"));
+            Articolo bottle = AppHarness.Run(TorbetroServices.GetProduct("08000000000017", 1, 101, null, false, "Android", "1", "app", "app"));
             Assert.Equal(new[] { "Bottiglia", "Tappo", "Etichetta" }, bottle.Parts.Select(p => p.Nome));
             Assert.Contains(bottle.Parts[0].MacroProdotto.Conferimenti, c => c.Tipo == TipoConferimento.PortaAPorta);
 
-            var unknown = Assert.Throws<BarcodeErrorException>(() => Run(harness, TorbetroServices.GetProduct("08000000000099", 1, 101, null, false, "Android", "1", "app", "app")));
+            var unknown = Assert.Throws<BarcodeErrorException>(() => AppHarness.Run(TorbetroServices.GetProduct("08000000000099", 1, 101, null, false, "Android", "1", "app", "app")));
             Assert.Equal(BarcodeErrorType.NotFound, unknown.BarcodeErrorType);
-            var book = Assert.Throws<BarcodeErrorException>(() => Run(harness, TorbetroServices.GetProduct("09788800000005", 1, 101, null, false, "Android", "1", "app", "app")));
+            var book = Assert.Throws<BarcodeErrorException>(() => AppHarness.Run(TorbetroServices.GetProduct("09788800000005", 1, 101, null, false, "Android", "1", "app", "app")));
             Assert.Equal(BarcodeErrorType.InvalidProduct, book.BarcodeErrorType);
-            Assert.True(Run(harness, TorbetroServices.SendWrongArticleReport("08000000000099", "spazzolino", "2", false, "app", "app", "1", "Android")));
+            Assert.True(AppHarness.Run(TorbetroServices.SendWrongArticleReport("08000000000099", "spazzolino", "2", false, "app", "app", "1", "Android")));
         }
 
         [Fact]
         public void TheCalendarShowsTheCollectionDaysOfTheStreetsZone()
         {
             using var harness = StartIn(1, "Valmarena", 101, 1013);
-            Run(harness, SyncManager.LoadData());
+            AppHarness.Run(SyncManager.LoadData());
             var calendar = new CalendarioViewModel(null);
-            Run(harness, calendar.LoadData());
+            AppHarness.Run(calendar.LoadData());
 
             Assert.NotEmpty(calendar.Giornate);
             Assert.All(calendar.Giornate, g => Assert.Contains(g.IdGiorno, new[] { 1, 3, 5 }));
@@ -102,36 +92,36 @@ namespace IlRifiutologo.Tests
         public void AReportIsSentWithItsMandatoryFieldsAndFollowedByItsId()
         {
             using var harness = StartIn(1, "Valmarena", 101, 1013);
-            Run(harness, SyncManager.LoadData());
-            var services = Run(harness, TorbetroServices.GetAvailableServicesV2(45.4066, 11.8770, App.ApplicationId));
+            AppHarness.Run(SyncManager.LoadData());
+            var services = AppHarness.Run(TorbetroServices.GetAvailableServicesV2(45.4066, 11.8770, App.ApplicationId));
             Assert.True(services.IsServiceAvailable);
             var report = new SegnalazioneRequest { Categoria = "CASS_ROTTO", IdComuneSap = services.IdComuneSap, Latitudine = 45.4066, Longitudine = 11.8770, Foto = "iVBORw0KGgo=", ApplicationId = App.ApplicationId, Descrizione = "Coperchio rotto" };
 
-            Assert.Throws<HttpRequestException>(() => Run(harness, TorbetroServices.SendSegnalazioneAsync(report)));
+            Assert.Throws<HttpRequestException>(() => AppHarness.Run(TorbetroServices.SendSegnalazioneAsync(report)));
             report.CodiceIdentificativoBidone = "B-1234";
-            string id = Run(harness, TorbetroServices.SendSegnalazioneAsync(report));
+            string id = AppHarness.Run(TorbetroServices.SendSegnalazioneAsync(report));
 
-            Segnalazione sent = Run(harness, TorbetroServices.GetSegnalazioneAsync(id));
+            Segnalazione sent = AppHarness.Run(TorbetroServices.GetSegnalazioneAsync(id));
             Assert.Equal(StatoSegnalazione.Inviata, sent.Status);
             Assert.Equal("iVBORw0KGgo=", sent.FotoStream);
-            var alerts = Run(harness, TorbetroServices.GetAlerts(App.ApplicationId, 1, 101, false, Aziende.Torbetro, null, 1013));
+            var alerts = AppHarness.Run(TorbetroServices.GetAlerts(App.ApplicationId, 1, 101, false, Aziende.Torbetro, null, 1013));
             Assert.Contains(alerts, a => a.Id == id && a.Segnalazione);
             Assert.Contains(alerts, a => a.Id == "A-101" && !a.Segnalazione);
-            Assert.Null(Run(harness, TorbetroServices.GetSegnalazioneAsync("nessuna")));
+            Assert.Null(AppHarness.Run(TorbetroServices.GetSegnalazioneAsync("nessuna")));
         }
 
         [Fact]
         public void TheRecyclingCentreDetailLoadsAndBusinessesSeeWhatTheyMayBring()
         {
             using var harness = StartIn(1, "Valmarena", 101, null);
-            Run(harness, SyncManager.LoadData());
+            AppHarness.Run(SyncManager.LoadData());
             var detail = new DettaglioStazioneEcologicaViewModel(null, 1);
-            Run(harness, detail.LoadData(1));
+            AppHarness.Run(detail.LoadData(1));
 
             Assert.Equal("Stazione ecologica di Valmarena", detail.Stazione.Nome);
             Assert.True(detail.IsOrariVisible && detail.IsChiusureVisible);
             Assert.Contains(detail.Prodotti, p => p.Nome == "Ingombranti");
-            var forBusiness = Run(harness, TorbetroServices.GetDettaglioStazioneEcologica(1, 1, true));
+            var forBusiness = AppHarness.Run(TorbetroServices.GetDettaglioStazioneEcologica(1, 1, true));
             Assert.DoesNotContain(forBusiness.MacroProdotti, m => m.Descrizione == "Ingombranti");
         }
 
@@ -139,19 +129,19 @@ namespace IlRifiutologo.Tests
         public void TheSweeperOfTheStreetCanBeWrittenTo()
         {
             using var harness = StartIn(1, "Valmarena", 101, 1011);
-            SpazzinoQuartiere sweeper = Run(harness, TorbetroServices.GetDataSpazzinoQuartiere(1, 101, 1011, false));
+            SpazzinoQuartiere sweeper = AppHarness.Run(TorbetroServices.GetDataSpazzinoQuartiere(1, 101, 1011, false));
             Assert.True(sweeper.HasSpazzinoQuartiere);
-            Run(harness, TorbetroServices.InviaMailSpazzino(sweeper.EmailSpazzino, "utente@example.it", "Cestino pieno in Via Roma"));
+            AppHarness.Run(TorbetroServices.InviaMailSpazzino(sweeper.EmailSpazzino, "utente@example.it", "Cestino pieno in Via Roma"));
 
-            Assert.False(Run(harness, TorbetroServices.GetDataSpazzinoQuartiere(1, 102, 1022, false)).HasSpazzinoQuartiere);
-            Assert.Throws<HttpRequestException>(() => Run(harness, TorbetroServices.InviaMailSpazzino("nessuno@example.it", "utente@example.it", "x")));
+            Assert.False(AppHarness.Run(TorbetroServices.GetDataSpazzinoQuartiere(1, 102, 1022, false)).HasSpazzinoQuartiere);
+            Assert.Throws<HttpRequestException>(() => AppHarness.Run(TorbetroServices.InviaMailSpazzino("nessuno@example.it", "utente@example.it", "x")));
         }
 
         [Fact]
         public void TheHomeAddressIsFoundOnTheMap()
         {
             using var harness = StartIn(1, "Valmarena", 101, 1015);
-            var home = Run(harness, MapUtility.GetHomePosition("Via Roma 5A, Valmarena"));
+            var home = AppHarness.Run(MapUtility.GetHomePosition("Via Roma 5A, Valmarena"));
             Assert.Equal(45.4068, home.Value.Latitude, 4);
             Assert.Equal(11.8773, home.Value.Longitude, 4);
         }

@@ -203,11 +203,12 @@ namespace IlRifiutologo
                             {
                                 var redirectMessage = HttpUtility.ParseQueryString(uri.Query).Get("redirect_uri");
                                 var stateMessage = HttpUtility.ParseQueryString(uri.Query).Get("state");
-                                await GoToUrl(redirectMessage + "?code=" + LoginAuthCode + "&state=" + stateMessage + "&scope=all");
-                                await topPage.Navigation.OpenPageSingleClickAsync(page, "OnAppLinkRequestReceived");
+                                await GoToUrl(redirectMessage + "?code=" + HttpUtility.ParseQueryString(uri.Query).Get("code") + "&state=" + stateMessage + "&scope=all");
                             }
                             await topPage.Navigation.PopAsync();
                         };
+
+                        await topPage.Navigation.OpenPageSingleClickAsync(page, "OnAppLinkRequestReceived");
                     }
 
                     AlexaToken = string.Empty;

@@ -204,7 +204,7 @@ namespace IlRifiutologo
                 this.DescrizioneUtenza = $"{this.CodiceFiscale} - {this.NumeroCellulare}";
 
                 if (string.IsNullOrEmpty(biomasse.ZonaRitiro))
-                    this.DescrizioneRitiro = "Non è stato possibile determinare la tua zona e il giorno di ritiro. Il giorno di ritiro verrà comunque specificato nel messaggio di conferma della tua richies{articolo}";
+                    this.DescrizioneRitiro = "Non è stato possibile determinare la tua zona e il giorno di ritiro. Il giorno di ritiro verrà comunque specificato nel messaggio di conferma della tua richiesta.";
                 else
                     this.DescrizioneRitiro = $"Il tuo indirizzo rientra nella zona {biomasse.ZonaRitiro} e il ritiro è previsto {articolo} {biomasse.GiornoRitiro}{Environment.NewLine}{biomasse.GiornoRitiroEspScrittoBene}";
 

@@ -7,5 +7,9 @@ namespace IlRifiutologo
     {
         public int Id { get; set; }
         public string Descrizione { get; set; }
+
+        public override bool Equals(object obj) => obj is CategoriaAzienda other && other.Id == Id;
+
+        public override int GetHashCode() => Id;
     }
 }

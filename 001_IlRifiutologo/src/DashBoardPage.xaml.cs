@@ -9,6 +9,10 @@ namespace IlRifiutologo
         public DashboardPage()
         {
             InitializeComponent();
+
+            // Hidden because row 0 of the layout acts as its own header.
+            NavigationPage.SetHasNavigationBar(this, false);
+
             // Row of the door-to-door list (one per ConferimentiPap item), built by jh.
             BindableLayout.SetItemTemplate(ConferimentiPapLayout, new DataTemplate(new jh().LoadDataTemplate));
 

@@ -7,5 +7,9 @@ namespace IlRifiutologo
     {
         public int Id { get; set; }
         public string NumeroCivico { get; set; }
+
+        public override bool Equals(object obj) => obj is HouseNumber other && other.Id == Id;
+
+        public override int GetHashCode() => Id;
     }
 }

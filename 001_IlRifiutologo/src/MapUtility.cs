@@ -110,12 +110,15 @@ namespace IlRifiutologo
         }
 
         /// <summary>
-        /// Returns the first geocoder match, or null when the address is empty or nothing is found.
+        /// Returns the first geocoder match for the address, else for the chosen home address, or
+        /// null when there is no address or nothing is found.
         /// </summary>
         public static async Task<Position?> GetHomePosition(string indirizzo = null)
         {
             Position? homePosition = null;
             var geocoder = new Geocoder();
+            if (string.IsNullOrEmpty(indirizzo) && Settings.Current.IndirizzoSelezionato != null)
+                indirizzo = $"{Settings.Current.IndirizzoSelezionato.IndirizzoGoogle} {Settings.Current.NumeroCivicoSelezionato?.NumeroCivico}, {Settings.Current.ComuneSelezionato?.Name}";
             if (!string.IsNullOrEmpty(indirizzo))
             {
                 var approximateLocations = await geocoder.GetPositionsForAddressAsync(indirizzo);

@@ -62,7 +62,7 @@ namespace IlRifiutologo
 
         public string Nominativo => DataManager.LoginUserInfo.Nominativo;
 
-        public string Indirizzo => Settings.RitiroIndirizzo.Indirizzo + " " + Settings.RitiroNumeroCivico + ", " + Settings.RitiroComune.Name;
+        public string Indirizzo => Settings.RitiroIndirizzo.Indirizzo + " " + (Settings.RitiroCivico?.NumeroCivico ?? Settings.RitiroNumeroCivico) + ", " + Settings.RitiroComune.Name;
 
         public string GreenPhoneNumber => DataManager.UserData.Comune.Azienda.RitiroIngombranti.NumeroTelefonoCellulare;
 

@@ -371,7 +371,7 @@ namespace IlRifiutologo
                     Settings.OauthCodiceFiscale,
                     Settings.OauthTelefonoCellulare,
                     Settings.RitiroComune.Id,
-                    Settings.IndirizzoSelezionato.Id,
+                    Settings.RitiroIndirizzo.Id,
                      Settings.RitiroCivico?.Id,
                     Settings.RitiroNumeroCivico,
                     1,
@@ -491,7 +491,7 @@ namespace IlRifiutologo
                     Settings.OauthCodiceFiscale,        // cf
                     Settings.OauthTelefonoCellulare,    // telefono
                     Settings.RitiroComune.Id,           // comune
-                    Settings.IndirizzoSelezionato.Id,   // indirizzo
+                    Settings.RitiroIndirizzo.Id,        // indirizzo
                     Settings.RitiroCivico?.Id,          // civico
                     Settings.RitiroNumeroCivico,        // numero civico
                     1,                                  // qtaProdotti sempre 1 (unico ritiro)

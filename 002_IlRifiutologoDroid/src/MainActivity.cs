@@ -215,7 +215,7 @@ namespace IlRifiutologo.Droid
             {
                 // Back navigates normally unless the app is at the root of the dashboard tab,
                 // where exit needs confirmation.
-                if (Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count > 1 ||
+                if (MainTabbedPage.Instance.Navigation.NavigationStack.Count > 1 ||
                     MainTabbedPage.Instance.CurrentPage is not DashboardPage)
                 {
                     base.OnBackPressed();

@@ -3,7 +3,7 @@
 // KEY=VALUE are extras, as a notification gives them; an argument with "://" is the data of a VIEW
 // intent, as a link gives it), calls OnCreate and OnResume, and then takes one command a line from
 // standard input: the screen's commands (show, tap, type, pick, switch, answer, back) and the
-// device's (scan, gps, tag, apdu, push, link, quit).
+// device's (scan, gps, tag, apdu, push, link, quit). The phone's locale is Italian (it-IT).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +29,8 @@ namespace Launcher
 
         public static void Main(string[] args)
         {
+            // The phone's locale.
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("it-IT");
             Microsoft.AspNetCore.Builder.WebApplication server = null;
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("RIFIUTOLOGO_API_URL")))
             {
@@ -74,7 +76,11 @@ namespace Launcher
                         said = CameraView.Show(string.Join(" ", words.Skip(1))) ? null : "no camera on screen";
                         break;
                     case "gps":
-                        Geolocation.Position = new Location(double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), double.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
+                        // gps LAT LON [ACCURACY]: the accuracy in metres, 10 unless given.
+                        Geolocation.Position = new Location(double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), double.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture))
+                        {
+                            Accuracy = words.Length > 3 ? double.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture) : 10,
+                        };
                         break;
                     case "tag":
                         var written = CrossNFC.PresentTag();

@@ -59,6 +59,20 @@ namespace Android.App
     {
         // The process's application context.
         public static Context Context { get; } = new Application();
+
+        // The app's private data folder: the one named by the environment variable RIFIUTOLOGO_DATA,
+        // else "IlRifiutologo" under the user's local application data.
+        public static string FilesDir
+        {
+            get
+            {
+                var folder = Environment.GetEnvironmentVariable("RIFIUTOLOGO_DATA");
+                if (string.IsNullOrEmpty(folder))
+                    folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IlRifiutologo");
+                System.IO.Directory.CreateDirectory(folder);
+                return folder;
+            }
+        }
     }
 
     public class Activity : Context

@@ -1,8 +1,10 @@
 // Stand-in for Firebase Cloud Messaging (Xamarin.Firebase.Messaging) and Play services Tasks
-// (Xamarin.GooglePlayServices.Tasks): the device's push token, handed out through a completed
-// Task, and the messaging service the host delivers push messages to.
+// (Xamarin.GooglePlayServices.Tasks): the device's push token, kept in the app's data folder and
+// handed out through a completed Task, and the messaging service the host delivers push messages to.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
 using Android.App;
 
 namespace Android.Gms.Tasks
@@ -20,10 +22,10 @@ namespace Android.Gms.Tasks
 
         public Java.Lang.Object Result { get; }
 
-        // The task is complete already, so the listener is called now.
+        // The task is complete already: the listener runs later, on the main thread's queue.
         public Task AddOnCompleteListener(IOnCompleteListener listener)
         {
-            listener.OnComplete(this);
+            (SynchronizationContext.Current ?? new SynchronizationContext()).Post(_ => listener.OnComplete(this), null);
             return this;
         }
     }
@@ -35,8 +37,17 @@ namespace Firebase.Messaging
     {
         public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
 
-        // This installation's registration token.
-        public string Token { get; } = Guid.NewGuid().ToString("N");
+        // This installation's registration token: made once, then kept in the app's data folder.
+        public string Token
+        {
+            get
+            {
+                string file = Path.Combine(Application.FilesDir, "firebase-token");
+                if (!File.Exists(file))
+                    File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+                return File.ReadAllText(file);
+            }
+        }
 
         public Android.Gms.Tasks.Task GetToken() => new Android.Gms.Tasks.Task(new Java.Lang.String(Token));
     }

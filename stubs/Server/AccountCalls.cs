@@ -177,7 +177,7 @@ namespace Server
                         ["IdPrenotazione"] = id,
                         ["Email"] = user["Email"],
                         ["IsSfalci"] = isSfalci,
-                        ["Indirizzo"] = $"{Find(data, "Indirizzi", (int)Arg(b, "IdIndirizzo"))?["Indirizzo"]} {Arg(b, "Civico")}".Trim(),
+                        ["Indirizzo"] = $"{Find(data, "Indirizzi", (int)Arg(b, "IdIndirizzo"))?["Indirizzo"]} {Find(data, "Civici", Arg(b, "IdCivico"))?["NumeroCivico"] ?? Arg(b, "Civico")}".Trim(),
                         ["Prodotti"] = new JArray(prodotti.GroupBy(p => (string)p["Descrizione"]).Select(g => new JObject { ["Categoria"] = g.Key, ["NumeroProdotti"] = g.Count() })),
                         ["CodiceRds"] = $"RDS{id:D6}",
                         ["DataCreazione"] = DateTime.Now,

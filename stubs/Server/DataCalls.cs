@@ -377,7 +377,7 @@ namespace Server
                         ["Latitudine"] = Arg(body, "Latitudine"),
                         ["Longitudine"] = Arg(body, "Longitudine"),
                         ["FotoStream"] = Arg(body, "Foto"),
-                        ["IndirizzoUtente"] = Arg(body, "IndirizzoUtente") ?? Arg(body, "IndirizzoRilevato"),
+                        ["IndirizzoUtente"] = (string)Arg(body, "IndirizzoUtente") ?? Arg(body, "IndirizzoRilevato"),
                         ["Categoria"] = Arg(body, "Categoria"),
                         ["NoteUtente"] = Arg(body, "Descrizione"),
                         ["NoteGps"] = Arg(body, "GpsDetail"),

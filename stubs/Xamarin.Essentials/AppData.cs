@@ -1,8 +1,8 @@
 // Stand-in for Xamarin.Essentials FileSystem (the phone's device services): the app's private data
 // folder, FileSystem.AppDataDirectory, where Preferences and SecureStorage (AppData) and the other
-// stand-ins keep their files. It is the folder named by the environment variable RIFIUTOLOGO_DATA,
-// else "IlRifiutologo" under the user's local application data.
-using System;
+// stand-ins keep their files. As on Android, it is the app's files folder (the Mono.Android
+// stand-in's Application.FilesDir: RIFIUTOLOGO_DATA, else "IlRifiutologo" under the user's local
+// application data).
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -11,17 +11,7 @@ namespace Xamarin.Essentials
 {
     public static class FileSystem
     {
-        public static string AppDataDirectory
-        {
-            get
-            {
-                var folder = Environment.GetEnvironmentVariable("RIFIUTOLOGO_DATA");
-                if (string.IsNullOrEmpty(folder))
-                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IlRifiutologo");
-                Directory.CreateDirectory(folder);
-                return folder;
-            }
-        }
+        public static string AppDataDirectory => Android.App.Application.FilesDir;
     }
 
     internal static class AppData

@@ -35,6 +35,9 @@ namespace Xamarin.Forms.Platform.Android
 		StringBuilder _text;
 		string _lastLabel;
 		int _errorsShown;
+		// Pickers the page may open with Focus() (on Android, the picker's dialog), and the one open now.
+		readonly HashSet<Picker> _focusable = new HashSet<Picker>();
+		Picker _openPicker;
 
 		/// <summary>The back button; the activity sets it to its own OnBackPressed.</summary>
 		public static Action BackButton { get; set; }
@@ -53,6 +56,9 @@ namespace Xamarin.Forms.Platform.Android
 			Settle();
 			Render();
 			string message = null;
+			// An alert on screen takes the touch until it is answered.
+			if (PlatformState.CurrentDialog != null && (command == "tap" || command == "type" || command == "pick" || command == "switch"))
+				return "answer the alert first\n" + Render();
 			try
 			{
 				switch (command)
@@ -60,7 +66,11 @@ namespace Xamarin.Forms.Platform.Android
 					case "show": break;
 					case "tap": message = Tap(string.Join(" ", words)); break;
 					case "type": message = Field(words, 1, (t, v) => SetText(t.Element, v)); break;
-					case "pick": message = Field(words, 1, (t, v) => Pick(t.Element, v)); break;
+					case "pick":
+						message = Field(words, 1, (t, v) => Pick(t.Element, v));
+						if (message == null)
+							_openPicker = null;
+						break;
 					case "switch":
 						if (words.Count < 2 || (words[^1] != "on" && words[^1] != "off"))
 							return "usage: switch FIELD on|off";
@@ -71,7 +81,9 @@ namespace Xamarin.Forms.Platform.Android
 						break;
 					case "answer": message = Answer(string.Join(" ", words)); break;
 					case "back":
-						if (BackButton != null)
+						if (_openPicker != null)
+							_openPicker = null;
+						else if (BackButton != null)
 							BackButton();
 						else if (!PlatformState.HandleBack())
 							PlatformState.Closed = true;
@@ -148,6 +160,13 @@ namespace Xamarin.Forms.Platform.Android
 			if (chain.Count == 0)
 				return _text.ToString();
 			Page top = chain[^1];
+			Hook(top);
+			if (_openPicker != null && _openPicker.Parent != null)
+			{
+				Line("** picker **", null);
+				Input(_openPicker, _openPicker.Title, Choice(_openPicker.SelectedIndex >= 0 ? _openPicker.Items[_openPicker.SelectedIndex] : null, _openPicker.Items));
+				Line("", null);
+			}
 			string heading = chain.Select(p => p.Title).LastOrDefault(t => !string.IsNullOrEmpty(t));
 			Line("== " + top.GetType().Name + (heading != null ? ": " + heading : "") + " ==", null);
 			var bar = new List<string>();
@@ -170,6 +189,19 @@ namespace Xamarin.Forms.Platform.Android
 		}
 
 		// ---- rendering ----
+
+		// A picker that the page focuses opens, even when hidden, as Android opens its dialog.
+		void Hook(Element element)
+		{
+			if (element is Picker picker && _focusable.Add(picker))
+				picker.FocusChangeRequested += (sender, e) =>
+				{
+					e.Result = true;
+					_openPicker = e.Focus ? picker : null;
+				};
+			foreach (Element child in element.LogicalChildren)
+				Hook(child);
+		}
 
 		void Line(string text, Element element)
 		{

@@ -31,6 +31,8 @@ namespace IlRifiutologo.Tests
             // The phone's documents folder (where CertificateManager keeps the card's certificate) is the app's own.
             Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
             Environment.SetEnvironmentVariable("HOME", DataFolder);
+            // The phone's locale.
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("it-IT");
             Forms.Init();
             // A new phone remembers no taps: clear NavigationExtensions' static 2-second guard.
             object guard = typeof(NavigationExtensions).GetField("_lastClickTimeDictionary", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);

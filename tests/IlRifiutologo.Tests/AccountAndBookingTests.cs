@@ -1,20 +1,21 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using IlRifiutologo.Data;
 using IlRifiutologo.Net;
+using Plugin.NFC;
+using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace IlRifiutologo.Tests
 {
     /// <summary>
-    /// Accounts, bookings, garden waste, smart-bin cards and the voice-assistant link, against the
-    /// back-end stand-in (its data: stubs/Server/data.json).
+    /// Accounts, bookings, garden waste, smart-bin cards and the voice-assistant link (jobs 13 to 17
+    /// and 21), on the pages and against the back-end stand-in (its data: stubs/Server/data.json).
     /// </summary>
     public class AccountAndBookingTests
     {
@@ -36,27 +37,6 @@ namespace IlRifiutologo.Tests
         {
             AppHarness.Run(LoggedUserSettings.SetLoginInfoAsync(AppHarness.Run(TorbetroServices.LoginAsync(Email, Password, App.ApplicationId))));
             return AppHarness.Run(DataManager.CheckIsAlreadyLogged());
-        }
-
-        [Fact]
-        public void LoginKeepsTheSessionAndAWrongPasswordIsRefused()
-        {
-            using var harness = new AppHarness();
-            App app = harness.Start();
-            var root = new ContentPage();
-            app.MainPage = new NavigationPage(root);
-            AppHarness.Run(root.Navigation.PushAsync(new LoginPage(LoginKeys.SegnalazioniDecoro)));
-
-            harness.Screen.Execute("type Email " + Email);
-            harness.Screen.Execute("type Password sbagliata");
-            Assert.Contains("Login non riuscito", harness.Screen.Execute("tap LOGIN"));
-            harness.Screen.Execute("answer OK");
-            harness.Screen.Execute("type Password " + Password);
-            harness.Screen.Execute("tap LOGIN");
-
-            Assert.Same(root, harness.Screen.TopPage);
-            Assert.NotNull(AppHarness.Run(DataManager.CheckIsAlreadyLogged()));
-            Assert.Equal("Mario Rossi", DataManager.LoginUserInfo.Nominativo);
         }
 
         [Fact]
@@ -84,54 +64,75 @@ namespace IlRifiutologo.Tests
         }
 
         [Fact]
-        public void RegistrationProfileAndPasswordRecovery()
+        public void AnAccountIsRegisteredRecoveredEditedAndDeletedOnItsPages()
         {
-            using var harness = new AppHarness();
-            harness.Start();
+            using var harness = AppHarness.StartOnDashboard();
             const string email = "anna.bianchi@example.it";
+            harness.Do("tap Ritiro ingombranti e sfalci", "tap PRENOTA DA APP", "tap Registrati", "type Nome e Cognome Anna Bianchi",
+                "type Codice Fiscale BNCNNA80A41L736X", "type Telefono Cellulare 3330001111", "type Email " + email, "type Password Password1");
+            Assert.Contains("Confermare una password", harness.Do("tap ATTIVA"));
+            harness.Do("answer OK", "type Conferma Password Password1", "switch Consenso privacy on");
+            Assert.Contains("Richiesta avvenuta con successo", harness.Do("tap ATTIVA"));
+            harness.Do("answer OK");
 
-            Assert.Equal(string.Empty, AppHarness.Run(TorbetroServices.RegisterAsync(email, "Password1", "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", null, null, App.ApplicationId, LoginKeys.RitiroIngombranti)));
-            Assert.NotEmpty(AppHarness.Run(TorbetroServices.RegisterAsync(email, "Password1", "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", null, null, App.ApplicationId, LoginKeys.RitiroIngombranti)));
+            // Recovery: the code the server mailed sets a new password.
+            harness.Do("tap Hai dimenticato la password?", "type Email " + email);
+            Assert.Contains("Codice inviato", harness.Do("tap INVIA CODICE"));
+            harness.Do("answer OK", "type Codice " + Server.AccountCalls.ResetCodes[email], "type Nuova password Nuova1234", "type Conferma nuova password Nuova1234");
+            Assert.Contains("Password modificata con successo", harness.Do("tap ATTIVA"));
+            harness.Do("answer OK", "type Email " + email, "type Password Nuova1234", "tap LOGIN");
+            Assert.IsType<HomePrenotazioniPage>(harness.Screen.TopPage);
 
-            // Recovery: an address without a profile is the 404 RecuperoPasswordViewModel tells apart; the code comes by mail.
-            var unknown = Assert.Throws<HttpRequestException>(() => AppHarness.Run(TorbetroServices.InviaCodicePasswordAsync("nessuno@example.it")));
-            Assert.Contains("404 (not found)", unknown.Message.ToLower());
-            AppHarness.Run(TorbetroServices.InviaCodicePasswordAsync(email));
-            AppHarness.Run(TorbetroServices.ResetPasswordAsync(Server.AccountCalls.ResetCodes[email], "Nuova1234"));
-            Assert.Throws<LoginException>(() => AppHarness.Run(TorbetroServices.LoginAsync(email, "Password1", App.ApplicationId)));
-            string token = AppHarness.Run(TorbetroServices.LoginAsync(email, "Nuova1234", App.ApplicationId)).AccessToken;
+            harness.Do("tap profilo", "type \"Telefono Cellulare\" \"\"");
+            Assert.Contains("Specificare un numero di cellulare", harness.Do("tap AGGIORNA"));
+            harness.Do("answer OK", "type Telefono Cellulare 3339990000", "tap AGGIORNA");
+            string token = AppHarness.Run(DataManager.CheckIsAlreadyLogged());
+            Assert.Equal("3339990000", AppHarness.Run(TorbetroServices.GetUserInfoAsync(token)).Cellulare);
 
-            // The recycling-centre profile needs the customer and contract codes.
-            Assert.NotEmpty(AppHarness.Run(TorbetroServices.UpdateProfileAsync(email, "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", "", "", token, LoginKeys.PrenotazioneCDR)));
-            Assert.Equal(string.Empty, AppHarness.Run(TorbetroServices.UpdateProfileAsync(email, "Anna Bianchi", "BNCNNA80A41L736X", "3330001111", "C1", "K1", token, LoginKeys.PrenotazioneCDR)));
-            Assert.Equal("K1", AppHarness.Run(TorbetroServices.GetUserInfoAsync(token)).CodiceContratto);
-
-            AppHarness.Run(TorbetroServices.ChangePasswordAsync("Nuova1234", "Altra1234", token));
+            harness.Do("tap CAMBIA PASSWORD", "type Password attuale Nuova1234", "type Nuova password Altra1234", "type Conferma nuova password Altra1234");
+            Assert.Contains("Password modificata con successo", harness.Do("tap ATTIVA"));
+            harness.Do("answer OK");
+            Assert.IsType<ProfiloUtentePage>(harness.Screen.TopPage);
             AppHarness.Run(TorbetroServices.LoginAsync(email, "Altra1234", App.ApplicationId));
-            AppHarness.Run(TorbetroServices.DeleteProfileAsync(token));
+
+            harness.Do("tap ELIMINA ACCOUNT", "answer OK");
             Assert.Throws<LoginException>(() => AppHarness.Run(TorbetroServices.LoginAsync(email, "Altra1234", App.ApplicationId)));
         }
 
         [Fact]
-        public void BulkyPickupIsBookedWithinTheLimits()
+        public void APickupOverTheLimitsOrBeyondTheOpenOnesIsRefused()
         {
             using var harness = new AppHarness();
-            App app = harness.Start();
+            harness.Start();
             string token = LogIn();
-            Assert.Equal(string.Empty, AppHarness.Run(TorbetroServices.CanUserReserveAsync(1, false, token)));
             var config = AppHarness.Run(TorbetroServices.GetConfigurazioneRitiroASync(1, 101, 1013, false));
 
             List<int> tooMany = config.Prodotti.Take(config.LimiteProdotti + 1).Select(p => p.Id).ToList();
             Assert.Equal($"Ogni prenotazione può comprendere al massimo {config.LimiteProdotti} prodotti",
-                AppHarness.Run(TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, "3", 0, tooMany, null, token)));
-            Assert.Equal(string.Empty, AppHarness.Run(TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, "3", 0, new List<int> { 1, 2 }, "Citofono Rossi", token)));
-
-            // The bookings page lists it among the active ones.
-            var home = new HomePrenotazioniViewModel(app.MainPage.Navigation);
-            AppHarness.Run(home.LoadData());
-            var booking = Assert.Single(home.Prenotazioni);
-            Assert.Equal("VIA ROMA 3", booking.Indirizzo);
+                AppHarness.Run(TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, null, 0, tooMany, null, token)));
+            Assert.Equal(string.Empty, AppHarness.Run(TorbetroServices.InviaPrenotazioneRitiroAsync("Mario Rossi", CodiceFiscale, "3331234567", 1, 101, 1013, null, 0, new List<int> { 1, 2 }, "Citofono Rossi", token)));
             Assert.NotEmpty(AppHarness.Run(TorbetroServices.CanUserReserveAsync(1, false, token)));
+            Assert.Equal(string.Empty, AppHarness.Run(TorbetroServices.CanUserReserveAsync(1, true, token)));
+        }
+
+        [Fact]
+        public void PickupsAreBookedOnThePagesAtTheAddressChosenForThem()
+        {
+            using var harness = AppHarness.StartOnDashboard();
+            harness.Do("tap Ritiro ingombranti e sfalci", "tap PRENOTA DA APP", "type Email " + Email, "type Password " + Password, "tap LOGIN", "tap PRENOTA UN RITIRO");
+
+            // Bulky waste at a house number picked from the list: the summary reads it.
+            harness.Do("tap Numero Civico", "pick Numero civico 5A", "tap AVANTI", "tap Avanti", "tap Prenota", "pick Seleziona il prodotto Divano", "tap PRENOTA");
+            Assert.Contains("Via Roma 5A, Valmarena", harness.Do("answer OK"));
+            Assert.IsType<RitiroRiepilogoOrdinePage>(harness.Screen.TopPage);
+
+            // Garden waste at another street, with a typed house number.
+            harness.Do("tap HOME", "tap PRENOTA UN RITIRO", "tap SFALCI E POTATURE", "tap Indirizzo", "tap Via Dei Mulini", "type Numero Civico 7",
+                "tap AVANTI", "tap Avanti", "tap Prenota", "pick Seleziona il prodotto Sfalci", "tap PRENOTA");
+            string bookings = harness.Do("answer OK");
+            Assert.IsType<HomePrenotazioniPage>(harness.Screen.TopPage);
+            Assert.Contains("VIA ROMA 5A", bookings);
+            Assert.Contains("VIA DEI MULINI 7", bookings);
         }
 
         [Fact]
@@ -188,54 +189,52 @@ namespace IlRifiutologo.Tests
         }
 
         [Fact]
-        public void SmartBinCardIsActivatedWithItsCertificateDeliveriesAndBins()
+        public void ASmartBinCardIsAddedHandedToABinAndItsDeliveriesAndNearBinsShown()
         {
-            using var harness = new AppHarness();
-            App app = harness.Start();
-            LoadArea();
+            using var harness = AppHarness.StartOnDashboard();
+            harness.Do("tap Cassonetto smarty", "type Codice attivazione 88123", "type Codice Fiscale " + CodiceFiscale);
+            Assert.Contains("Il codice carta è composto da 14 caratteri", harness.Do("tap ATTIVA"));
+            Assert.Contains("Carta non trovata", harness.Do("answer OK", "type Codice attivazione 88999999999999", "tap ATTIVA"));
+            Assert.Contains("Carta predefinita", harness.Do("answer OK", "type Codice attivazione 88000000000017", "tap ATTIVA"));
+            Assert.IsType<DashboardCassonettoNfcPage>(harness.Screen.TopPage);
 
-            // As the add-card page activates it: an unknown number is refused with the server's reason.
-            var page = new AggiungiCartaVirtualeViewModel(app.MainPage.Navigation) { NumeroCarta = "88999999999999", CodiceFiscale = CodiceFiscale };
-            bool? added = null;
-            page.OnClose += result => added = (bool)result;
-            page.AttivaCartaCommand.Execute(null);
-            harness.Screen.Settle();
-            Assert.Contains("Carta non trovata", harness.Screen.Render());
-            harness.Screen.Execute("answer OK");
-            Assert.Null(added);
-            page.NumeroCarta = "88000000000017";
-            page.AttivaCartaCommand.Execute(null);
-            harness.Screen.Settle();
-            Assert.True(added);
-            var card = Assert.Single(AppHarness.Run(TorbetroServices.GetListVirtualCards(App.ApplicationId)));
-            Assert.Equal(1, card.Stato);
+            // The default card's certificate, written to the bin's tag.
+            Assert.True(Settings.Current.CertificateExpireDate > DateTime.Now);
+            NFCNdefRecord written = Assert.Single(CrossNFC.PresentTag());
+            Assert.Contains(Convert.ToHexString(Encoding.ASCII.GetBytes("88000000000017")), Convert.ToHexString(written.Payload));
 
-            CertificateManager.SaveCertificate(AppHarness.Run(TorbetroServices.GetNfcCertificate(App.ApplicationId, card.NumeroCarta)));
-            Assert.True(Settings.Current.CertificateExpireDate > DateTime.Now.AddDays(1));
-            Assert.Null(AppHarness.Run(TorbetroServices.GetNfcCertificate(App.ApplicationId, "88000000000025")));
+            string deliveries = harness.Do("tap LISTA CONFERIMENTI", "tap filtro", "pick Dal 01/06/2026", "pick Al 30/11/2026", "tap APPLICA");
+            Assert.Contains("60 lt", deliveries);
+            Assert.Contains("28/11/2026 07:55", deliveries);
+            Assert.DoesNotContain("02/03/2026", deliveries);
 
-            var deliveries = AppHarness.Run(TorbetroServices.GetListConferimenti(card.NumeroCarta, CodiceFiscale, new DateTime(2026, 1, 1), new DateTime(2026, 12, 31)));
-            Assert.Equal(80, deliveries.Sum(d => d.VolumeConferimento));
-            Assert.Equal("tessera_virtuale", deliveries[0].Icona);
-
-            var bins = AppHarness.Run(TorbetroServices.GetListCassonettiSmartyAsync(1, 45.4071, 11.8779, "Piazza San Marco", 1000));
-            Assert.Equal(3, bins.Count);
-            Assert.Equal("Smarty Piazza San Marco", bins[0].Nome);
+            string bins = harness.Do("back", "tap MAPPA DEI CASSONETTI", "tap chiudi", "tap Cambia", "tap Seleziona il tuo comune", "tap Valmarena",
+                "tap Seleziona il tuo indirizzo", "tap Piazza S. Marco", "pick Seleziona il tuo numero civico 2", "tap Salva");
+            Assert.IsType<MappaCassonettiSmartyPage>(harness.Screen.TopPage);
+            Assert.Contains("Piazza S. Marco 2, Valmarena", bins);
+            Assert.True(bins.IndexOf("pin Smarty Piazza San Marco") < bins.IndexOf("pin Smarty Via Roma"));
         }
 
         [Fact]
-        public void TheVoiceAssistantLinkIsRecordedFromTheAppLink()
+        public void TheVoiceAssistantLinkIsConfirmedAndRedirectedWithTheLinksCode()
         {
-            using var harness = new AppHarness();
-            App app = harness.Start();
-            Assert.False(AppHarness.Run(TorbetroServices.GetIsLinkedAsync(App.ApplicationId)));
+            using var harness = AppHarness.StartOnDashboard();
+            var app = (App)Application.Current;
 
+            // No assistant code waiting: the app asks, then hands the link's code and state back.
+            app.SendOnAppLinkRequestReceived(new Uri("https://www.sortingguide.example/auth?code=app-code&state=s-1&redirect_uri=https://assistant.example/cb"));
+            harness.Screen.Settle();
+            Assert.IsType<AlexaConfirmationPage>(harness.Screen.TopPage);
+            harness.Do("tap CONFERMA");
+            Assert.Equal("https://assistant.example/cb?code=app-code&state=s-1&scope=all", Launcher.Opened.Last());
+            Assert.IsType<DashboardPage>(harness.Screen.TopPage);
+            Assert.True(AppHarness.Run(TorbetroServices.GetIsLinkedAsync(App.ApplicationId)));
+
+            // With the assistant's code waiting, the link is made at once.
             app.AlexaToken = "amazon-code";
             app.SendOnAppLinkRequestReceived(new Uri("https://www.sortingguide.example/auth?code=app-code"));
             harness.Screen.Settle();
-
             Assert.Contains("Link effettuato con successo", harness.Screen.Render());
-            Assert.True(AppHarness.Run(TorbetroServices.GetIsLinkedAsync(App.ApplicationId)));
         }
     }
 }

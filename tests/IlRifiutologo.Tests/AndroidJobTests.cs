@@ -17,17 +17,6 @@ namespace IlRifiutologo.Tests
     /// </summary>
     public class AndroidJobTests
     {
-        // The OS starts MainActivity on an intent and the screen runs what it queued.
-        static void Open(AppHarness harness, Intent intent)
-        {
-            var activity = new MainActivity { Intent = intent };
-            activity.Create(null);
-            activity.Resume();
-            harness.Screen.Settle();
-            if (harness.Screen.TopPage is BannerPage)
-                harness.Screen.Execute("tap chiudi");
-        }
-
         // What a first start leaves chosen: Via Roma 1, Valmarena.
         static void ChooseArea()
         {
@@ -42,7 +31,7 @@ namespace IlRifiutologo.Tests
         public void ASmartBinReaderReadsTheRenewedCertificateOfTheDefaultCard()
         {
             using var harness = new AppHarness();
-            Open(harness, new Intent(Intent.ActionMain));
+            harness.Open(new Intent(Intent.ActionMain));
             const string card = "88000000000017";
             Assert.True(System.Threading.Tasks.Task.Run(() => TorbetroServices.ActivateNfcVirtualCard(App.ApplicationId, card, "RSSMRA80A01L736U", null)).Result.Success);
             Settings.Current.DefaultCardNumber = card;
@@ -75,10 +64,24 @@ namespace IlRifiutologo.Tests
 
             Notification notification = NotificationManager.Posted.Last();
             Assert.Equal("Avviso", notification.Title);
-            Open(harness, notification.ContentIntent.Intent);
+            harness.Open(notification.ContentIntent.Intent);
 
             Assert.IsType<DettaglioAlertPage>(harness.Screen.TopPage);
             Assert.Contains("Il 25 dicembre la raccolta dell'umido è posticipata al 26.", harness.Screen.Execute("show"));
+        }
+
+        [Fact]
+        public void BackClosesAPageOpenedFromHomeAndOnlyHomeAsksToLeave()
+        {
+            using var harness = new AppHarness();
+            ChooseArea();
+            harness.Open(new Intent(Intent.ActionMain));
+            harness.Do("tap Porta a porta");
+            Assert.IsType<CalendarioPage>(harness.Screen.TopPage);
+
+            Assert.DoesNotContain("Vuoi uscire dal Rifiutologo?", harness.Do("back"));
+            Assert.IsType<DashboardPage>(harness.Screen.TopPage);
+            Assert.Contains("Vuoi uscire dal Rifiutologo?", harness.Do("back"));
         }
 
         [Fact]
@@ -87,7 +90,7 @@ namespace IlRifiutologo.Tests
             using var harness = new AppHarness();
             ChooseArea();
 
-            Open(harness, new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse("rifiutologo://segnalazioni") });
+            harness.Open(new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse("rifiutologo://segnalazioni") });
 
             Assert.IsType<SegnalazioniPage>(harness.Screen.TopPage);
         }

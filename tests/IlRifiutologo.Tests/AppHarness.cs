@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using Android.Content;
+using IlRifiutologo.Droid;
 using Microsoft.AspNetCore.Builder;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -34,10 +36,21 @@ namespace IlRifiutologo.Tests
             // The phone's locale.
             System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("it-IT");
             Forms.Init();
-            // A new phone remembers no taps: clear NavigationExtensions' static 2-second guard.
+            // The app's process holds its Android part from the start, so DependencyService finds
+            // its registrations (CheckNfc, Logger...) whichever test runs first.
+            _ = typeof(MainActivity).Assembly;
+            ForgetTaps();
+            Screen = new Screen();
+        }
+
+        /// <summary>
+        /// Clears NavigationExtensions' static 2-second guard against a second opening by the same
+        /// caller: a new phone remembers no taps, and a user takes longer than that between two.
+        /// </summary>
+        public static void ForgetTaps()
+        {
             object guard = typeof(NavigationExtensions).GetField("_lastClickTimeDictionary", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             ((System.Collections.IDictionary)guard.GetType().GetField("_cache", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(guard)).Clear();
-            Screen = new Screen();
         }
 
         public WebApplication Server { get; }
@@ -54,37 +67,52 @@ namespace IlRifiutologo.Tests
             return app;
         }
 
-        /// <summary>A phone whose first start chose Valmarena, Via Roma 1 (stubs/Server/data.json), not started yet.</summary>
+        /// <summary>
+        /// Starts the app as Android does: MainActivity on the intent, created and resumed, then the
+        /// screen runs what it queued; the area's banner, if shown, is closed.
+        /// </summary>
+        public void Open(Intent intent)
+        {
+            var activity = new MainActivity { Intent = intent };
+            activity.Create(null);
+            activity.Resume();
+            Screen.Settle();
+            if (Screen.TopPage is BannerPage)
+                Screen.Execute("tap chiudi");
+        }
+
+        /// <summary>A phone whose first start chose Valmarena, Via Roma 3 (stubs/Server/data.json), not started yet.</summary>
         public static AppHarness OnValmarena()
         {
             var harness = new AppHarness();
             Settings.Current.IsFirstRun = false;
             Settings.Current.TipoUtenza = TipoUtenza.Privato;
             Settings.Current.ComuneSelezionato = new Comune { Id = 1, Name = "Valmarena" };
-            Settings.Current.IndirizzoSelezionato = new Address { Id = 101, Indirizzo = "Via Roma" };
-            Settings.Current.NumeroCivicoSelezionato = new HouseNumber { Id = 1013, NumeroCivico = "1" };
+            Settings.Current.IndirizzoSelezionato = new Address { Id = 101, Indirizzo = "Via Roma", IndirizzoGoogle = "Via Roma" };
+            Settings.Current.NumeroCivicoSelezionato = new HouseNumber { Id = 1013, NumeroCivico = "3" };
             Settings.Current.CategoriaAziendaSelezionata = null;
             App.IsLoaded = false;
             return harness;
         }
 
-        /// <summary>That phone started, its area's banner closed: the home page.</summary>
+        /// <summary>That phone started by Android, its area's banner closed: the home page.</summary>
         public static AppHarness StartOnDashboard()
         {
             var harness = OnValmarena();
-            harness.Start();
-            if (harness.Screen.TopPage is BannerPage)
-                harness.Screen.Execute("tap chiudi");
+            harness.Open(new Intent(Intent.ActionMain));
             Assert.IsType<DashboardPage>(harness.Screen.TopPage);
             return harness;
         }
 
-        /// <summary>Runs the screen's commands in turn and returns the last screen.</summary>
+        /// <summary>Runs the screen's commands in turn, as a user who takes his time, and returns the last screen.</summary>
         public string Do(params string[] commands)
         {
             string screen = null;
             foreach (string command in commands)
+            {
+                ForgetTaps();
                 screen = Screen.Execute(command);
+            }
             return screen;
         }
 
@@ -108,6 +136,7 @@ namespace IlRifiutologo.Tests
                 await Server.StopAsync();
                 await Server.DisposeAsync();
             }).GetAwaiter().GetResult();
+            Directory.Delete(DataFolder, true);
         }
     }
 }

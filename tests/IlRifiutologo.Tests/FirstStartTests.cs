@@ -6,17 +6,26 @@ namespace IlRifiutologo.Tests
     public class FirstStartTests
     {
         [Fact]
-        public void FirstStartShowsTheTutorialThenTheUserTypeChoice()
+        public void AFirstStartChoosesTheAreaLoadsItsDataAndReachesTheHomePage()
         {
             using var harness = new AppHarness();
             harness.Start();
+            Assert.IsType<TutorialPage>(harness.Screen.TopPage);
+            harness.Do("tap SALTA", "tap CASA");
+            Assert.IsType<SelezioneComunePage>(harness.Screen.TopPage);
 
-            var tutorial = Assert.IsType<TutorialPage>(harness.Screen.TopPage);
-            Assert.IsType<StartTutorialViewModel>(tutorial.BindingContext);
+            Assert.Contains("Inserire il proprio comune di residenza", harness.Do("tap INIZIA"));
+            harness.Do("answer OK", "tap Seleziona il tuo comune", "tap Valmarena");
+            Assert.Contains("Inserire il proprio indirizzo di residenza", harness.Do("tap INIZIA"));
+            harness.Do("answer OK", "tap Seleziona il tuo indirizzo", "tap Via Roma");
+            Assert.Contains("Selezionare il numero civico", harness.Do("tap INIZIA"));
+            harness.Do("answer OK", "pick Seleziona il tuo numero civico 5A", "tap INIZIA", "tap chiudi");
 
-            harness.Screen.Execute("tap SALTA");
-
-            Assert.IsType<SelezioneTipoUtenzaPage>(harness.Screen.TopPage);
+            Assert.IsType<DashboardPage>(harness.Screen.TopPage);
+            Assert.Contains("Prossima esposizione", harness.Screen.Render());
+            Assert.Equal("5A", Settings.Current.NumeroCivicoSelezionato.NumeroCivico);
+            // The home address is placed on the map.
+            Assert.Equal(45.4068, Settings.Current.CoordinateIndirizzoCasaSelezionato.Value.Latitude, 4);
         }
 
         [Fact]

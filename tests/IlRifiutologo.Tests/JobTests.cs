@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using IlRifiutologo.Data;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
@@ -8,27 +7,24 @@ using Xunit;
 namespace IlRifiutologo.Tests
 {
     /// <summary>
-    /// Jobs 2, 3, 4, 6, 8 and 12 of JOBS.md, driven on the screen from the home page of an area of
-    /// stubs/Server/data.json (Valmarena, Via Roma 1).
+    /// Jobs 2, 3, 4, 6, 8, 9 and 12 of JOBS.md, driven on the screen from the home page of an area of
+    /// stubs/Server/data.json (Valmarena, Via Roma 3).
     /// </summary>
     public class JobTests
     {
-        /// <summary>The app ignores a second opening through the same command within 2 seconds.</summary>
-        static void WaitForDoubleTapGuard() => Thread.Sleep(2100);
-
         [Fact]
         public void AreaAndUserTypeChangesAreSavedAfterTheQuestion()
         {
             using var harness = AppHarness.StartOnDashboard();
-            harness.Do("tap Valmarena");
+            // The saved house number is the one selected.
+            Assert.Contains("Seleziona il tuo numero civico: 3 (", harness.Do("tap Valmarena"));
             Assert.IsType<ImpostazioniPage>(harness.Screen.TopPage);
             Assert.DoesNotContain("Vuoi salvare le modifiche?", harness.Do("tap Chiudi"));
             Assert.IsType<DashboardPage>(harness.Screen.TopPage);
 
-            WaitForDoubleTapGuard();
             harness.Do("tap Valmarena", "tap Seleziona il tuo indirizzo", "tap Piazza S. Marco", "pick Seleziona il tuo numero civico 4", "tap BUSINESS");
             Assert.IsType<SelezioneCategoriaAziendePage>(harness.Screen.TopPage);
-            harness.Do("pick Seleziona la categoria Bar e ristoranti", "tap SALVA");
+            Assert.Contains("[Bar e ristoranti]", harness.Do("pick Seleziona la categoria Bar e ristoranti", "tap SALVA"));
             Assert.Contains("Vuoi salvare le modifiche?", harness.Do("tap Chiudi"));
             string home = harness.Do("answer Sì");
 
@@ -50,12 +46,27 @@ namespace IlRifiutologo.Tests
             Assert.IsType<SchedaDescrizioneMacroprodottoPage>(harness.Screen.TopPage);
 
             harness.Do("back", "back", "type SearchBar divano");
-            WaitForDoubleTapGuard();
             Assert.Contains("pin Stazione ecologica di Valmarena", harness.Do("tap Divano", "tap Stazione ecologica"));
             Assert.IsType<ConferimentiMappaPage>(harness.Screen.TopPage);
-            WaitForDoubleTapGuard();
             harness.Do("back", "tap Ritiro a domicilio su prenotazione");
             Assert.IsType<InformazioniRitiroPage>(harness.Screen.TopPage);
+        }
+
+        [Fact]
+        public void TheDoorToDoorCalendarShowsTheZonesDaysAndTakesTheReminderHours()
+        {
+            using var harness = AppHarness.StartOnDashboard();
+            string calendar = harness.Do("tap Porta a porta");
+            Assert.IsType<CalendarioPage>(harness.Screen.TopPage);
+            foreach (string shown in new[] { "Lunedì", "Mercoledì", "Venerdì", "Umido organico", "Carta e cartone", "Secco non riciclabile",
+                "Note: Cartone piegato accanto al contenitore.", "Esposizione: entro le 6:00", "Istruzioni porta a porta", "- (0 | 1 | 2 | 3 | 4 | 5 | 6 | 7 | 8 | 9 | 10 | 11 | 12)" })
+                Assert.Contains(shown, calendar);
+            Assert.DoesNotContain("Martedì", calendar);
+
+            // Choosing the hours turns the reminder on with them.
+            Assert.Contains("(on)", harness.Do("pick OrePicker 3"));
+            Assert.True(Settings.Current.PushNotificationsActive);
+            Assert.Equal(3, Settings.Current.NumeroOrePrimaDellaSegnalazione);
         }
 
         [Fact]
@@ -97,18 +108,18 @@ namespace IlRifiutologo.Tests
         {
             using var harness = AppHarness.StartOnDashboard();
             Geolocation.Position = new Location(45.4066, 11.8770);
-            harness.Do("tap Punti d'interesse", "tap Stazione ecologica di Valmarena", "tap Dettaglio");
+            // The home address is geocoded at start and pinned.
+            Assert.Contains("pin Posizione casa", harness.Do("tap Punti d'interesse"));
+            harness.Do("tap Stazione ecologica di Valmarena", "tap Dettaglio");
             Assert.IsType<DettaglioStazioneEcologicaPage>(harness.Screen.TopPage);
 
             string map = harness.Do("back", "tap Distribuzione materiali");
             Assert.Contains("pin Sportello Torbetro Valmarena", map);
             Assert.DoesNotContain("pin Stazione ecologica", map);
-            WaitForDoubleTapGuard();
             Assert.Contains("Distribuzione di sacchi e bidoncini", harness.Do("tap Sportello Torbetro Valmarena", "tap Dettaglio"));
             Assert.IsType<DettaglioPuntoDiDistribuzionePage>(harness.Screen.TopPage);
 
             harness.Do("back", "tap Punti di raccolta itineranti/Ecomobili", "tap Ecomobile");
-            WaitForDoubleTapGuard();
             Assert.Contains("Primo sabato del mese", harness.Do("tap Dettaglio"));
             Assert.IsType<DettaglioPuntoDiRaccoltaItinerantePage>(harness.Screen.TopPage);
         }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using IlRifiutologo.Data;
 using IlRifiutologo.Net;
@@ -41,14 +40,9 @@ namespace IlRifiutologo.Tests
         }
 
         [Fact]
-        public void TheAreaDataAndLookupsLoadForTheChosenAddress()
+        public void TheAreaDataLoadsForTheChosenAddress()
         {
             using var harness = StartIn(1, "Valmarena", 101, 1013);
-            Assert.Equal(new[] { "Valmarena", "Lagosecco" }, AppHarness.Run(TorbetroServices.GetComuni()).Select(c => c.Name));
-            Assert.Equal(new[] { "1", "3", "5A" }, AppHarness.Run(TorbetroServices.GetCivici(101)).Select(c => c.NumeroCivico));
-            Assert.Empty(AppHarness.Run(TorbetroServices.GetCivici(103)));
-            Assert.Empty(AppHarness.Run(TorbetroServices.GetCategorieAziende(201, null)));
-
             AppHarness.Run(SyncManager.LoadData());
 
             UserData data = DataManager.UserData;
@@ -58,56 +52,6 @@ namespace IlRifiutologo.Tests
             Assert.Equal(new[] { "Carta e cartone", "Secco non riciclabile" }, pizza.MacroProdotti.Select(m => m.Descrizione));
             Assert.Contains(pizza.MacroProdotti[0].Conferimenti, c => c.Tipo == TipoConferimento.StazioneEcologica && c.Icona == "stazione_ecologica");
             Assert.Contains(DataManager.Lookups.ServiziSap, s => s.CodiceApp == "CASS_ROTTO" && s.CodiceIdentificativoBidoneObbligatorio);
-        }
-
-        [Fact]
-        public void ABarcodeShowsItsPartsOrSaysWhyNot()
-        {
-            using var harness = StartIn(1, "Valmarena", 101, null);
-            Articolo bottle = AppHarness.Run(TorbetroServices.GetProduct("08000000000017", 1, 101, null, false, "Android", "1", "app", "app"));
-            Assert.Equal(new[] { "Bottiglia", "Tappo", "Etichetta" }, bottle.Parts.Select(p => p.Nome));
-            Assert.Contains(bottle.Parts[0].MacroProdotto.Conferimenti, c => c.Tipo == TipoConferimento.PortaAPorta);
-
-            var unknown = Assert.Throws<BarcodeErrorException>(() => AppHarness.Run(TorbetroServices.GetProduct("08000000000099", 1, 101, null, false, "Android", "1", "app", "app")));
-            Assert.Equal(BarcodeErrorType.NotFound, unknown.BarcodeErrorType);
-            var book = Assert.Throws<BarcodeErrorException>(() => AppHarness.Run(TorbetroServices.GetProduct("09788800000005", 1, 101, null, false, "Android", "1", "app", "app")));
-            Assert.Equal(BarcodeErrorType.InvalidProduct, book.BarcodeErrorType);
-            Assert.True(AppHarness.Run(TorbetroServices.SendWrongArticleReport("08000000000099", "spazzolino", "2", false, "app", "app", "1", "Android")));
-        }
-
-        [Fact]
-        public void TheCalendarShowsTheCollectionDaysOfTheStreetsZone()
-        {
-            using var harness = StartIn(1, "Valmarena", 101, 1013);
-            AppHarness.Run(SyncManager.LoadData());
-            var calendar = new CalendarioViewModel(null);
-            AppHarness.Run(calendar.LoadData());
-
-            Assert.NotEmpty(calendar.Giornate);
-            Assert.All(calendar.Giornate, g => Assert.Contains(g.IdGiorno, new[] { 1, 3, 5 }));
-            Assert.Contains(calendar.Giornate, g => g.Conferimenti.Any(c => c.MacroProdotto.Descrizione == "Umido organico"));
-        }
-
-        [Fact]
-        public void AReportIsSentWithItsMandatoryFieldsAndFollowedByItsId()
-        {
-            using var harness = StartIn(1, "Valmarena", 101, 1013);
-            AppHarness.Run(SyncManager.LoadData());
-            var services = AppHarness.Run(TorbetroServices.GetAvailableServicesV2(45.4066, 11.8770, App.ApplicationId));
-            Assert.True(services.IsServiceAvailable);
-            var report = new SegnalazioneRequest { Categoria = "CASS_ROTTO", IdComuneSap = services.IdComuneSap, Latitudine = 45.4066, Longitudine = 11.8770, Foto = "iVBORw0KGgo=", ApplicationId = App.ApplicationId, Descrizione = "Coperchio rotto" };
-
-            Assert.Throws<HttpRequestException>(() => AppHarness.Run(TorbetroServices.SendSegnalazioneAsync(report)));
-            report.CodiceIdentificativoBidone = "B-1234";
-            string id = AppHarness.Run(TorbetroServices.SendSegnalazioneAsync(report));
-
-            Segnalazione sent = AppHarness.Run(TorbetroServices.GetSegnalazioneAsync(id));
-            Assert.Equal(StatoSegnalazione.Inviata, sent.Status);
-            Assert.Equal("iVBORw0KGgo=", sent.FotoStream);
-            var alerts = AppHarness.Run(TorbetroServices.GetAlerts(App.ApplicationId, 1, 101, false, Aziende.Torbetro, null, 1013));
-            Assert.Contains(alerts, a => a.Id == id && a.Segnalazione);
-            Assert.Contains(alerts, a => a.Id == "A-101" && !a.Segnalazione);
-            Assert.Null(AppHarness.Run(TorbetroServices.GetSegnalazioneAsync("nessuna")));
         }
 
         [Fact]
@@ -125,25 +69,5 @@ namespace IlRifiutologo.Tests
             Assert.DoesNotContain(forBusiness.MacroProdotti, m => m.Descrizione == "Ingombranti");
         }
 
-        [Fact]
-        public void TheSweeperOfTheStreetCanBeWrittenTo()
-        {
-            using var harness = StartIn(1, "Valmarena", 101, 1011);
-            SpazzinoQuartiere sweeper = AppHarness.Run(TorbetroServices.GetDataSpazzinoQuartiere(1, 101, 1011, false));
-            Assert.True(sweeper.HasSpazzinoQuartiere);
-            AppHarness.Run(TorbetroServices.InviaMailSpazzino(sweeper.EmailSpazzino, "utente@example.it", "Cestino pieno in Via Roma"));
-
-            Assert.False(AppHarness.Run(TorbetroServices.GetDataSpazzinoQuartiere(1, 102, 1022, false)).HasSpazzinoQuartiere);
-            Assert.Throws<HttpRequestException>(() => AppHarness.Run(TorbetroServices.InviaMailSpazzino("nessuno@example.it", "utente@example.it", "x")));
-        }
-
-        [Fact]
-        public void TheHomeAddressIsFoundOnTheMap()
-        {
-            using var harness = StartIn(1, "Valmarena", 101, 1015);
-            var home = AppHarness.Run(MapUtility.GetHomePosition("Via Roma 5A, Valmarena"));
-            Assert.Equal(45.4068, home.Value.Latitude, 4);
-            Assert.Equal(11.8773, home.Value.Longitude, 4);
-        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using Android.Content;
 using IlRifiutologo.Droid;
 using Microsoft.Extensions.DependencyInjection;
@@ -83,7 +82,7 @@ namespace IlRifiutologo.Tests
             Assert.IsType<HomePrenotazioniPage>(harness.Screen.TopPage);
 
             // Later, past the 2 s in which the app ignores a second page change (NavigationExtensions.CanOpen).
-            Thread.Sleep(2000);
+            AppHarness.ForgetTaps();
             OpenLink();
             Assert.IsType<HomePrenotazioniPage>(harness.Screen.TopPage);
         }

@@ -1,5 +1,6 @@
 using System.Linq;
 using IlRifiutologo.Data;
+using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -22,7 +23,8 @@ namespace IlRifiutologo.Tests
             Assert.IsType<ListaRifiutiPage>(harness.Screen.TopPage);
             harness.Do("back", "tap Segnala un problema");
             Assert.IsType<SegnalazioniPage>(harness.Screen.TopPage);
-            harness.Do("back", "tap " + home.AlertText);
+            // Without a GPS fix the reports page asks to try again.
+            harness.Do("back", "answer Annulla", "tap " + home.AlertText);
             Assert.IsType<AlertsPage>(harness.Screen.TopPage);
             harness.Do("back", "tap Porta a porta");
             Assert.IsType<CalendarioPage>(harness.Screen.TopPage);
@@ -51,7 +53,7 @@ namespace IlRifiutologo.Tests
         }
 
         [Fact]
-        public void AReportIsSentAndThenListed()
+        public void AReportIsSentThenFollowedFromTheList()
         {
             using var harness = AppHarness.StartOnDashboard();
             Geolocation.Position = new Location(45.4066, 11.8770) { Accuracy = 5 };
@@ -59,15 +61,35 @@ namespace IlRifiutologo.Tests
             Assert.IsType<InvioSegnalazionePage>(harness.Screen.TopPage);
 
             Assert.Contains("Specificare il codice identificativo del bidone", harness.Do("tap INVIA SEGNALAZIONE"));
-            harness.Do("answer OK", "type Inserisci codice identificativo bidone B-1234", "switch Consenso privacy on", "tap INVIA SEGNALAZIONE");
-            harness.Do("answer OK");
+            harness.Do("answer OK", "type Note Coperchio rotto", "type Inserisci codice identificativo bidone B-1234");
+            // Ticking the privacy box opens the notice.
+            harness.Do("switch Consenso privacy on");
+            Assert.StartsWith("https://www.wasteguide.example/pdf/informativa.php", Launcher.Opened.Last());
+            harness.Do("tap INVIA SEGNALAZIONE", "answer OK");
             Assert.IsType<SegnalazioniPage>(harness.Screen.TopPage);
 
+            // Job 11: the report is listed with the notifications and opens with its own details.
             harness.Do("tap home");
-            var home = (DashboardViewModel)harness.Screen.TopPage.BindingContext;
-            harness.Do("tap " + home.AlertText);
-            var alerts = (AlertsViewModel)harness.Screen.TopPage.BindingContext;
-            Assert.Contains(alerts.Alerts, a => a.Segnalazione);
+            Assert.Contains("Via Roma 3, Valmarena", harness.Do("tap Cassonetto danneggiato"));
+            Assert.IsType<AlertsPage>(harness.Screen.TopPage);
+            string detail = harness.Do("tap Cassonetto danneggiato");
+            Assert.IsType<DettaglioSegnalazionePage>(harness.Screen.TopPage);
+            foreach (string shown in new[] { "Cassonetti > Cassonetto danneggiato", "Coperchio rotto", "Via Roma 3, Valmarena", "Accuratezza 5 m" })
+                Assert.Contains(shown, detail);
+        }
+
+        [Fact]
+        public void TheSweeperIsWrittenToOnceTheFieldsAreFilled()
+        {
+            using var harness = AppHarness.StartOnDashboard();
+            harness.Do("tap Spazzino di quartiere", "type La tua email utente@example.it", "type Il tuo messaggio Cestino pieno in Via Roma");
+            Assert.Contains("Campi obbligatori", harness.Do("tap INVIA"));
+            harness.Do("answer OK", "switch Consenso privacy on");
+            Assert.Contains("Messaggio inviato correttamente.", harness.Do("tap INVIA"));
+
+            JObject mail = Assert.Single(Server.DataCalls.Received);
+            Assert.Contains("Cestino pieno in Via Roma", mail.ToString());
+            Assert.Contains("utente@example.it", mail.ToString());
         }
 
         static SchedaBarcodeProdottoViewModel ScanBottle(AppHarness harness)

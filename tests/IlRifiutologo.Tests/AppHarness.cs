@@ -30,6 +30,8 @@ namespace IlRifiutologo.Tests
             DataFolder = Path.Combine(Path.GetTempPath(), "rifiutologo-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("RIFIUTOLOGO_DATA", DataFolder);
+            // The caches of an earlier phone are closed; this one's open from its own folder.
+            Akavache.BlobCache.Shutdown();
             // The phone's documents folder (where CertificateManager keeps the card's certificate) is the app's own.
             Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
             Environment.SetEnvironmentVariable("HOME", DataFolder);

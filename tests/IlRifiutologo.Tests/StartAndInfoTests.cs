@@ -1,6 +1,5 @@
 using System.Linq;
 using Android.Content;
-using IlRifiutologo.Droid;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
@@ -67,16 +66,10 @@ namespace IlRifiutologo.Tests
         public void ALinkToPickupBookingOpensTheLoginFirstThenTheBooking()
         {
             using var harness = AppHarness.OnValmarena();
-            void OpenLink()
-            {
-                var activity = new MainActivity { Intent = new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse("rifiutologo://prenotaRitiro") } };
-                activity.Create(null);
-                activity.Resume();
-                harness.Screen.Settle();
-            }
+            void OpenLink() => harness.Open(new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse("rifiutologo://prenotaRitiro") });
 
+            // The area's banner first, closed by Open, then the login the booking needs.
             OpenLink();
-            harness.Do("tap chiudi");
             Assert.IsType<LoginPage>(harness.Screen.TopPage);
             harness.Do("type Email mario.rossi@example.it", "type Password Password1", "tap LOGIN");
             Assert.IsType<HomePrenotazioniPage>(harness.Screen.TopPage);

@@ -89,6 +89,8 @@ namespace IlRifiutologo.Tests
         {
             using var harness = new AppHarness();
             ChooseArea();
+            // The reports tab looks up the services at the phone's position.
+            Xamarin.Essentials.Geolocation.Position = new Xamarin.Essentials.Location(45.4066, 11.8770);
 
             harness.Open(new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse("rifiutologo://segnalazioni") });
 

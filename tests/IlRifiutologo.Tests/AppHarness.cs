@@ -42,6 +42,8 @@ namespace IlRifiutologo.Tests
             // its registrations (CheckNfc, Logger...) whichever test runs first.
             _ = typeof(MainActivity).Assembly;
             ForgetTaps();
+            // A new phone has no GPS fix until its test gives one.
+            Xamarin.Essentials.Geolocation.Position = null;
             Screen = new Screen();
         }
 

@@ -215,7 +215,9 @@ namespace IlRifiutologo.Droid
             {
                 // Back navigates normally unless the app is at the root of the dashboard tab,
                 // where exit needs confirmation.
-                if (MainTabbedPage.Instance.Navigation.NavigationStack.Count > 1 ||
+                if (Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count > 1 ||
+                    Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Count > 0 ||
+                    MainTabbedPage.Instance.Navigation.NavigationStack.Count > 1 ||
                     MainTabbedPage.Instance.CurrentPage is not DashboardPage)
                 {
                     base.OnBackPressed();

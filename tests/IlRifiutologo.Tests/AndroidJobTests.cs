@@ -81,7 +81,18 @@ namespace IlRifiutologo.Tests
 
             Assert.DoesNotContain("Vuoi uscire dal Rifiutologo?", harness.Do("back"));
             Assert.IsType<DashboardPage>(harness.Screen.TopPage);
+
+            harness.Do("tap menu", "tap CALENDARIO PORTA A PORTA");
+            Assert.IsType<CalendarioPage>(harness.Screen.TopPage);
+            Assert.DoesNotContain("Vuoi uscire dal Rifiutologo?", harness.Do("back"));
+            Assert.IsType<DashboardPage>(harness.Screen.TopPage);
             Assert.Contains("Vuoi uscire dal Rifiutologo?", harness.Do("back"));
+
+            // The settings open over the app as a modal page.
+            harness.Do("answer No", "tap menu", "tap IMPOSTAZIONI");
+            Assert.IsType<ImpostazioniPage>(harness.Screen.TopPage);
+            Assert.DoesNotContain("Vuoi uscire dal Rifiutologo?", harness.Do("back"));
+            Assert.IsNotType<ImpostazioniPage>(harness.Screen.TopPage);
         }
 
         [Fact]

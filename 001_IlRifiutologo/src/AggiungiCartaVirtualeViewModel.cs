@@ -40,6 +40,8 @@ namespace IlRifiutologo
             // false assignment sees the new state and returns early.
             this.IsCartaVirtuale = (type == "Virtuale");
             this.IsCartaFisica = (type == "Fisica");
+            this.OnPropertyChanged(nameof(this.IsCartaVirtuale));
+            this.OnPropertyChanged(nameof(this.IsCartaFisica));
         }
 
         private async Task AttivaCarta()

@@ -141,6 +141,10 @@ namespace IlRifiutologo
                 await App.DisplayAlert("Si è verificato un errore imprevisto, controllare la connessione alla rete e riprovare",
                                        "Errore", "OK");
             }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         async Task Unlink()

@@ -28,9 +28,9 @@ namespace IlRifiutologo
             {
                 var uniqueElements = CassonettiSmarty.Select(x => x.Stato).Distinct().ToList();
 
-                if (uniqueElements.Count() <= 1)
+                if (uniqueElements.Count() == 1)
                 {
-                    // An empty list throws here, because FirstOrDefault returns null.
+                    // Every bin shares this single state; an empty list falls through to OnOff.
                     return CassonettiSmarty.FirstOrDefault().Stato;
                 }
                 

@@ -258,7 +258,7 @@ namespace IlRifiutologo
                 var record = new NFCNdefRecord
                 {
                     TypeFormat = NFCNdefTypeFormat.Mime,
-                    MimeType = string.Empty,
+                    MimeType = MIME_TYPE,
                     Payload = (deviceID.Concat(certificate)).ToArray()
                 };
 

@@ -188,6 +188,7 @@ namespace IlRifiutologo
         /// </summary>
         public void LoadAperture()
         {
+            Aperture.Clear();
             // The start date is truncated to midnight, so two entries on the same day with
             // different times still share one group.
             var groupedAperture = PuntoDiDistribuzione.Aperture
@@ -247,6 +248,7 @@ namespace IlRifiutologo
         /// </summary>
         public void LoadChiusure()
         {
+            Chiusure.Clear();
             foreach (var chiusura in PuntoDiDistribuzione.Chiusure.OrderBy(x => x.DataInizio))
             {
                 Chiusure.Add(new GiorniChiusura

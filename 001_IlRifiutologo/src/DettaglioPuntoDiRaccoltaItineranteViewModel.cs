@@ -87,6 +87,8 @@ namespace IlRifiutologo
                 IsDescrizioneVisible = !String.IsNullOrEmpty(Pdr.Descrizione) || !String.IsNullOrEmpty(Pdr.Note);
                 IsChiusureVisible = Pdr.Chiusure.Any();
                 IsOrariVisible = Pdr.Aperture.Any();
+                Aperture.Clear();
+                Chiusure.Clear();
                 LoadAperture();
                 LoadChiusure();
 

@@ -41,9 +41,9 @@ namespace IlRifiutologo
         {
             get
             {
-                // Only companies 2, 1 and 4 have a logo; any other Id throws, so a new company
+                // Only companies 2, 1 and 4 have a logo; any other Id gets no logo, so a new company
                 // needs a case here before the drawer can show its logo.
-                switch (DataManager.UserData.Comune.Azienda.Id)
+                switch (DataManager.UserData?.Comune?.Azienda?.Id)
                 {
                     case 2:
                         return "logo_aaa_menu";
@@ -52,7 +52,7 @@ namespace IlRifiutologo
                     case 4:
                         return "logo_mms_menu";
                     default:
-                        throw new ArgumentException("Azienda non trovata");
+                        return null;
                 }
             }
         }
@@ -70,7 +70,7 @@ namespace IlRifiutologo
                 OnPropertyChanged(nameof(IndirizzoZona));
                 OnPropertyChanged(nameof(HomeOrBusinessImage));
                 // AziendaLogo is re-read on every data update, so a user in a company with no case
-                // here gets the exception each time.
+                // here gets no logo each time.
                 OnPropertyChanged(nameof(AziendaLogo));
                 Device.BeginInvokeOnMainThread(LoadMenuItems);
             };
@@ -335,7 +335,7 @@ namespace IlRifiutologo
 
                 //Custom menu
                 var menu = DataManager.UserData?.Menu;
-                // When the data has no Menu, CustomSections is left as it was rather than cleared.
+                // When the data has no Menu, CustomSections is cleared.
                 if (menu != null)
                 {
                     var customSections = new List<LeftMenuSection>();
@@ -362,6 +362,10 @@ namespace IlRifiutologo
                     // Replacing the whole range at once raises a single change for the bound list
                     // instead of one per item.
                     CustomSections.ReplaceRange(customSections);
+                }
+                else
+                {
+                    CustomSections.Clear();
                 }
 
                 //Tutorial Menu

@@ -171,10 +171,9 @@ namespace IlRifiutologo
                                 }
                             }
 
-                            // The else below belongs only to this check, so codes 0 to 3 also
-                            // reach it, and those bookings are removed from the database right
-                            // after being handled above.
-                            if (status.codice == 4)
+                            // Chained to the check above, so the else below is reached only by
+                            // codes outside 0 to 4.
+                            else if (status.codice == 4)
                             {
                                 try
                                 {
@@ -201,7 +200,7 @@ namespace IlRifiutologo
                             }
                             else
                             {
-                                // Reached for any code other than 4, including 0 to 3. The booking
+                                // Reached for any code outside 0 to 4. The booking
                                 // object stays in prenotazioniList, so it is still shown and
                                 // counted on this load.
                                 await _DbService.RemovePrenotazione(p.IdPrenotazione);

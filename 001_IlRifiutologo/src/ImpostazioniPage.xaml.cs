@@ -49,8 +49,8 @@ namespace IlRifiutologo
                 var answer = await App.DisplayQuestion("Vuoi salvare le modifiche?", string.Empty, "Sì", "No");
 
                 // Answering "No" still closes the page, so the unsaved changes are discarded.
-                if (answer)
-                    await _viewModel.SaveData();
+                if (answer && !await _viewModel.SaveData())
+                    return;
 
                 if (App.Current.MainPage.Navigation.ModalStack.Any())
                     await App.Current.MainPage.Navigation.PopModalAsync();

@@ -22,7 +22,12 @@ namespace IlRifiutologo.Tests
             Assert.DoesNotContain("Vuoi salvare le modifiche?", harness.Do("tap Chiudi"));
             Assert.IsType<DashboardPage>(harness.Screen.TopPage);
 
-            harness.Do("tap Valmarena", "tap Seleziona il tuo indirizzo", "tap Piazza S. Marco", "pick Seleziona il tuo numero civico 4", "tap BUSINESS");
+            harness.Do("tap Valmarena", "tap Seleziona il tuo indirizzo", "tap Piazza S. Marco", "tap Chiudi");
+            // A save that stops for the missing house number keeps the page and its changes.
+            Assert.Contains("Selezionare il numero civico", harness.Do("answer Sì"));
+            harness.Do("answer OK");
+            Assert.IsType<ImpostazioniPage>(harness.Screen.TopPage);
+            harness.Do("pick Seleziona il tuo numero civico 4", "tap BUSINESS");
             Assert.IsType<SelezioneCategoriaAziendePage>(harness.Screen.TopPage);
             Assert.Contains("[Bar e ristoranti]", harness.Do("pick Seleziona la categoria Bar e ristoranti", "tap SALVA"));
             Assert.Contains("Vuoi salvare le modifiche?", harness.Do("tap Chiudi"));

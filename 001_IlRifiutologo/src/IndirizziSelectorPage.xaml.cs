@@ -94,6 +94,7 @@ namespace IlRifiutologo
         {
             if (string.IsNullOrEmpty(e.NewTextValue))
             {
+                _cancellationTokenSource?.Cancel();
                 FilteredValues.ReplaceRange(Values);
             }
             else
@@ -110,6 +111,7 @@ namespace IlRifiutologo
             _cancellationTokenSource?.Cancel();
             _cancellationTokenSource = new CancellationTokenSource();
             var task = new TaskFactory(_cancellationTokenSource.Token);
+            CancellationToken token = _cancellationTokenSource.Token;
 
             try
             {
@@ -159,7 +161,8 @@ namespace IlRifiutologo
                     // main thread.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        FilteredValues.ReplaceRange(list.Distinct());
+                        if (!token.IsCancellationRequested)
+                            FilteredValues.ReplaceRange(list.Distinct());
                     });
 
                 }, _cancellationTokenSource.Token);

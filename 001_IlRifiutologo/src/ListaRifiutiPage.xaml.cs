@@ -13,9 +13,9 @@ namespace IlRifiutologo
 
             _viewModel = new ListaRifiutiViewModel(Navigation);
             _viewModel.Bind(this);
-            // Filtering starts on a background task so the constructor returns without waiting for
+            // Filtering is queued on the main thread so the constructor returns without waiting for
             // it.
-            Task.Factory.StartNew(() => _viewModel.FilterList(null));
+            Device.BeginInvokeOnMainThread(() => _viewModel.FilterList(null));
             NavigationPage.SetBackButtonTitle(this, string.Empty);
         }
 

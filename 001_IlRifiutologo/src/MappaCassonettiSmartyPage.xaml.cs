@@ -324,7 +324,6 @@ namespace IlRifiutologo
                 }
                 else
                 {
-                    await SetCoordsAndFindSmarty(TypeCoords.Current);
                     return;
                 }
             }

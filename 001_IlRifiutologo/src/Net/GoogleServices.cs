@@ -16,7 +16,7 @@ namespace IlRifiutologo.Net
 			try
 			{
 				// A custom size needs both dimensions; otherwise 440x440 is used.
-				var resolution = width.HasValue && height.HasValue ? $"{width}x{height}" : "440x440";
+				var resolution = width.HasValue && height.HasValue ? $"{(int)Math.Round(width.Value)}x{(int)Math.Round(height.Value)}" : "440x440";
 
 				// Replace turns a decimal comma from cultures such as Italian into the dot the URL
 				// needs, e.g. 45,46 becomes 45.46.

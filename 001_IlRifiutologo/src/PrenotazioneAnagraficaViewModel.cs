@@ -275,16 +275,26 @@ namespace IlRifiutologo
 
             this.IsBusy = true;
 
-            // These two awaits are outside the try block, so an exception here leaves IsBusy true.
-            var isAlreadyLoggedOauth = await DataManager.CheckIsAlreadyLogged();
-            // A non-empty result is a message explaining why the user cannot book. It is shown and
-            // the flow stops before anything is saved.
-            var canReserveUserInfo = (await TorbetroServices.CanUserReserveAsync(this.Settings.ComuneSelezionato.Id, IsSfalci, isAlreadyLoggedOauth));
-
-            if (!string.IsNullOrEmpty(canReserveUserInfo))
+            // If either of these two awaits throws, IsBusy is reset and an alert is shown.
+            try
             {
+                var isAlreadyLoggedOauth = await DataManager.CheckIsAlreadyLogged();
+                // A non-empty result is a message explaining why the user cannot book. It is shown and
+                // the flow stops before anything is saved.
+                var canReserveUserInfo = (await TorbetroServices.CanUserReserveAsync(this.SelectedComune.Id, IsSfalci, isAlreadyLoggedOauth));
+
+                if (!string.IsNullOrEmpty(canReserveUserInfo))
+                {
+                    this.IsBusy = false;
+                    await App.DisplayAlert(canReserveUserInfo, "", "OK");
+                    return;
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Logger?.Report(ex);
                 this.IsBusy = false;
-                await App.DisplayAlert(canReserveUserInfo, "", "OK");
+                await App.DisplayAlert("Sì è verificato un errore", "", "OK");
                 return;
             }
 

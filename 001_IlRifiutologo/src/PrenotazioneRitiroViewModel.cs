@@ -52,12 +52,19 @@ namespace IlRifiutologo
         {
             get
             {
-                if (Prodotti.Count >= ConfigurazionePrenotazioneRitiro.LimiteProdotti)
+                if (ConfigurazionePrenotazioneRitiro.LimiteProdotti > 0)
                 {
-                    return Prodotti.Sum(x => x.SelectedProdotto.Volume) > ConfigurazionePrenotazioneRitiro.LimiteVolume;
+                    if (Prodotti.Count >= ConfigurazionePrenotazioneRitiro.LimiteProdotti)
+                    {
+                        return false;
+                    }
+                }
+                else if (Prodotti.Sum(x => x.SelectedProdotto.NumeroColli) > ConfigurazionePrenotazioneRitiro.LimiteColli)
+                {
+                    return false;
                 }
 
-                return true;
+                return Prodotti.Sum(x => x.SelectedProdotto.Volume) <= ConfigurazionePrenotazioneRitiro.LimiteVolume;
             }
         }
         
@@ -206,7 +213,7 @@ namespace IlRifiutologo
                 return;
             }
 
-            if (Prodotti.Count > ConfigurazionePrenotazioneRitiro.LimiteProdotti)
+            if (ConfigurazionePrenotazioneRitiro.LimiteProdotti > 0 && Prodotti.Count > ConfigurazionePrenotazioneRitiro.LimiteProdotti)
             {
                 await App.DisplayAlert($"Ogni prenotazione può comprendere al massimo {ConfigurazionePrenotazioneRitiro.LimiteProdotti} prodotti", "", "OK");
                 return;

@@ -6,6 +6,8 @@ using System.Text;
 using System.Threading.Tasks;
 using IlRifiutologo.Data;
 using IlRifiutologo.Net;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using Plugin.NFC;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -121,7 +123,11 @@ namespace IlRifiutologo.Tests
             using var harness = AppHarness.StartOnDashboard();
             harness.Do("tap Ritiro ingombranti e sfalci", "tap PRENOTA DA APP", "type Email " + Email, "type Password " + Password, "tap LOGIN", "tap PRENOTA UN RITIRO");
 
-            // Bulky waste at a house number picked from the list: the summary reads it.
+            // Bulky waste at a house number picked from the list, from an operator that limits
+            // packages (colli) instead of items: the summary reads it.
+            JToken ingombranti = harness.Server.Services.GetRequiredService<JObject>()["ConfigurazioniRitiro"][0];
+            ingombranti["LimiteProdotti"] = 0;
+            ingombranti["LimiteColli"] = 3;
             harness.Do("tap Numero Civico", "pick Numero civico 5A", "tap AVANTI", "tap Avanti", "tap Prenota", "pick Seleziona il prodotto Divano", "tap PRENOTA");
             Assert.Contains("Via Roma 5A, Valmarena", harness.Do("answer OK"));
             Assert.IsType<RitiroRiepilogoOrdinePage>(harness.Screen.TopPage);

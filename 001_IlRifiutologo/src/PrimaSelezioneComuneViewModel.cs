@@ -128,6 +128,10 @@ namespace IlRifiutologo
 				// Returning before Close keeps the user on this screen to retry.
 				return false;
 			}
+			finally
+			{
+				IsBusy = false;
+			}
 
 			Close();
 			return true;

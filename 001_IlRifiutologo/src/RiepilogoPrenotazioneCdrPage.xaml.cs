@@ -91,6 +91,7 @@ namespace IlRifiutologo
             }
             catch (Exception ec)
             {
+                await App.DisplayAlert(ec.Message, "Errore", "OK");
             }
         }
 

@@ -434,6 +434,8 @@ namespace IlRifiutologo
 					await Launcher.OpenAsync("app-settings:");
 					// After the settings page on iOS the check is repeated with alerts on,
 					// whatever showAlert was.
+					_isChecking = false;
+					IsBusy = false;
 					await CheckAvailableServices();
 				}
 				else

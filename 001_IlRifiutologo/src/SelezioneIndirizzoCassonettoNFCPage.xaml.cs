@@ -232,6 +232,10 @@ namespace IlRifiutologo
         {
             try
             {
+                SelectedIndirizzo = null;
+                SelectedCivico = null;
+                IsCivicoVisible = false;
+
                 await App.CheckConnection();
 
                 IsBusy = true;
@@ -267,6 +271,7 @@ namespace IlRifiutologo
                 if (result != null && result.Any())
                 {
                     Civici.ReplaceRange(result);
+                    SelectedCivico = null;
                     // Shown only when the street has house numbers; CheckData requires a house
                     // number only while this is true.
                     IsCivicoVisible = true;
@@ -274,7 +279,8 @@ namespace IlRifiutologo
                 else
                 {
                     // A street without house numbers hides the picker, but Civici keeps the
-                    // previous street's list and SelectedCivico is not cleared.
+                    // previous street's list; SelectedCivico is cleared.
+                    SelectedCivico = null;
                     IsCivicoVisible = false;
                 }
             }

@@ -80,6 +80,10 @@ namespace IlRifiutologo
         {
             // The photo is handed to the symbol scanner; the result is not read or returned here.
             var f = await MediaPicker.CapturePhotoAsync();
+            if (f == null)
+            {
+                return;
+            }
 
             var s = await f.OpenReadAsync();
             await App.SymbolScanner.ScanAsync(s);

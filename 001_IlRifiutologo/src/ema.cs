@@ -303,6 +303,8 @@ namespace IlRifiutologo
 
         async Task InviaRichiesta()
         {
+            if (IsBusy)
+                return;
 
 
             // Unselected quantities count as 0, so the checks below work even when no picker has

@@ -219,7 +219,7 @@ namespace IlRifiutologo.Droid
                                 Log("Returning first chunk");
                                 var chunk1 = cert.Take(64).ToArray();
                                 Log("chunk1: " + CertificateManager.ByteArrayToHexString(chunk1));
-                                return ConcatArrays(chunk1, PartialTransferSuccessCommand, HexStringToByteArray((length - 64).ToString()));
+                                return ConcatArrays(chunk1, PartialTransferSuccessCommand, new[] { (byte)(length - 64) });
                             }
 
                         case SecondOffset:
@@ -227,7 +227,7 @@ namespace IlRifiutologo.Droid
                                 Log("Returning second chunk");
                                 var chunk2 = cert.Skip(64).Take(64).ToArray();
                                 Log("chunk2: " + CertificateManager.ByteArrayToHexString(chunk2));
-                                return ConcatArrays(chunk2, PartialTransferSuccessCommand, HexStringToByteArray((length - 128).ToString()));
+                                return ConcatArrays(chunk2, PartialTransferSuccessCommand, new[] { (byte)(length - 128) });
                             }
 
                         case LastOffset:

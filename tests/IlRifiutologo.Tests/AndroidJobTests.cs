@@ -44,8 +44,8 @@ namespace IlRifiutologo.Tests
             Assert.Equal(new byte[] { 0x90, 0x00 }, Send("00A40000024301"));
             byte[] first = Send("00B0000040"), second = Send("00B0004040"), last = Send("00B0008040");
 
-            Assert.Equal(new byte[] { 0x61, 0x96 }, first.Skip(64));
-            Assert.Equal(new byte[] { 0x61, 0x32 }, second.Skip(64));
+            Assert.Equal(new byte[] { 0x61, 96 }, first.Skip(64));
+            Assert.Equal(new byte[] { 0x61, 32 }, second.Skip(64));
             Assert.Equal(new byte[] { 0x90, 0x00 }, last.Skip(32));
             byte[] read = first.Take(64).Concat(second.Take(64)).Concat(last.Take(32)).ToArray();
             Assert.Equal(CertificateManager.GetCertificate(), read);

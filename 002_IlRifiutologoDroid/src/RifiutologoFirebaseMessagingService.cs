@@ -11,7 +11,7 @@ using Xamarin.Essentials;
 
 namespace IlRifiutologo.Droid
 {
-    [Service(Name = "it.renleto.rifiutologo.RifiutologoFirebaseMessagingService", Exported = true)]
+    [Service(Name = "it.renleto.rifiutologo.RifiutologoFirebaseMessagingService", Exported = false)]
     [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
     [IntentFilter(new[] { "com.google.firebase.INSTANCE_ID_EVENT" })]
     public class RifiutologoFirebaseMessagingService : FirebaseMessagingService
@@ -189,10 +189,10 @@ namespace IlRifiutologo.Droid
 
         private void SendNotification(Intent intent, string title, string body, string channelId, string channelName)
         {
-            // The request code is always 0, so each new pending intent can match the previous one;
-            // with OneShot only the first tap on a matching pending intent launches the activity.
+            // The request code is always 0, so each new pending intent matches the previous one and
+            // replaces its extras; with OneShot only the first tap launches the activity.
             var pendingIntent = PendingIntent.GetActivity(this, 0, intent,
-                PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
+                PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
 
             var notificationManager = NotificationManager.FromContext(this);
 

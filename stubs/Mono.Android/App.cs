@@ -134,6 +134,7 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags
     {
+        UpdateCurrent = 0x8000000,
         Immutable = 0x4000000,
         OneShot = 0x40000000,
     }

@@ -56,6 +56,10 @@ namespace IlRifiutologo
 		{
 			try
 			{
+				SelectedIndirizzo = null;
+				SelectedCivico = null;
+				IsCivicoVisible = false;
+
 				await App.CheckConnection();
 
 				IsBusy = true;
@@ -78,6 +82,7 @@ namespace IlRifiutologo
 		{
 			try
 			{
+				SelectedCivico = null;
 				await App.CheckConnection();
 
 				IsBusy = true;

@@ -19,7 +19,10 @@ namespace IlRifiutologo.Tests
             Assert.Contains("Inserire il proprio indirizzo di residenza", harness.Do("tap INIZIA"));
             harness.Do("answer OK", "tap Seleziona il tuo indirizzo", "tap Via Roma");
             Assert.Contains("Selezionare il numero civico", harness.Do("tap INIZIA"));
-            harness.Do("answer OK", "pick Seleziona il tuo numero civico 5A", "tap INIZIA", "tap chiudi");
+            harness.Do("answer OK", "pick Seleziona il tuo numero civico 5A", "tap Valmarena", "tap Lagosecco");
+            // Another town drops the street and number chosen in the first one.
+            Assert.Contains("Inserire il proprio indirizzo di residenza", harness.Do("tap INIZIA"));
+            harness.Do("answer OK", "tap Lagosecco", "tap Valmarena", "tap Seleziona il tuo indirizzo", "tap Via Roma", "pick Seleziona il tuo numero civico 5A", "tap INIZIA", "tap chiudi");
 
             Assert.IsType<DashboardPage>(harness.Screen.TopPage);
             Assert.Contains("Prossima esposizione", harness.Screen.Render());

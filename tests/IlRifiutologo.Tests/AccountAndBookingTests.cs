@@ -16,8 +16,8 @@ using Xunit;
 namespace IlRifiutologo.Tests
 {
     /// <summary>
-    /// Accounts, bookings, garden waste, smart-bin cards and the voice-assistant link (jobs 13 to 17
-    /// and 21), on the pages and against the back-end stand-in (its data: stubs/Server/data.json).
+    /// Accounts, bookings, garden waste, smart-bin cards and the voice-assistant link, on the pages
+    /// and against the back-end stand-in (its data: stubs/Server/data.json).
     /// </summary>
     public class AccountAndBookingTests
     {

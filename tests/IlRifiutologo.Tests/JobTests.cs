@@ -7,8 +7,8 @@ using Xunit;
 namespace IlRifiutologo.Tests
 {
     /// <summary>
-    /// Jobs 2, 3, 4, 6, 8, 9 and 12 of JOBS.md, driven on the screen from the home page of an area of
-    /// stubs/Server/data.json (Valmarena, Via Roma 3).
+    /// The area settings, waste items, calendar, barcodes, maps and notifications, driven on the
+    /// screen from the home page of an area of stubs/Server/data.json (Valmarena, Via Roma 3).
     /// </summary>
     public class JobTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace IlRifiutologo.Tests
 {
     /// <summary>
-    /// Pages built from several part files (issue 6): the row templates of one part fill the lists
+    /// Pages built from several part files: the row templates of one part fill the lists
     /// another part lays out.
     /// </summary>
     public class SplitPagesTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace IlRifiutologo.Tests
 {
     /// <summary>
-    /// Jobs 20, 23 and 24 on a phone set to an area of stubs/Server/data.json (Valmarena, Via 101,
+    /// A phone set to an area of stubs/Server/data.json (Valmarena, Via 101,
     /// number 1013, which has a banner): banners and the drawer's information, the start-up checks,
     /// and the links that open pages.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace IlRifiutologo.Tests
 {
     /// <summary>
-    /// The jobs the page view models of issue 8 make work, driven on the screen from the home
+    /// The jobs the page view models make work, driven on the screen from the home
     /// page of an area of stubs/Server/data.json (Valmarena, Via 101, number 1013).
     /// </summary>
     public class ViewModelJobTests
@@ -68,7 +68,7 @@ namespace IlRifiutologo.Tests
             harness.Do("tap INVIA SEGNALAZIONE", "answer OK");
             Assert.IsType<SegnalazioniPage>(harness.Screen.TopPage);
 
-            // Job 11: the report is listed with the notifications and opens with its own details.
+            // The report is listed with the notifications and opens with its own details.
             harness.Do("tap home");
             Assert.Contains("Via Roma 3, Valmarena", harness.Do("tap Cassonetto danneggiato"));
             Assert.IsType<AlertsPage>(harness.Screen.TopPage);

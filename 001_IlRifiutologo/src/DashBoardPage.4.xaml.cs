@@ -4,7 +4,7 @@ namespace IlRifiutologo
 {
 	public partial class DashboardPage : ContentPage
 	{
-		private sealed partial class jh
+		private sealed partial class ConferimentoPapItemTemplate
 		{
 			/// <summary>
 			/// Builds one list row each time it is called; the bindings have no source, so they

@@ -13,8 +13,9 @@ namespace IlRifiutologo
             // Hidden because row 0 of the layout acts as its own header.
             NavigationPage.SetHasNavigationBar(this, false);
 
-            // Row of the door-to-door list (one per ConferimentiPap item), built by jh.
-            BindableLayout.SetItemTemplate(ConferimentiPapLayout, new DataTemplate(new jh().LoadDataTemplate));
+            // Row of the door-to-door list (one per ConferimentiPap item), built by
+            // ConferimentoPapItemTemplate.
+            BindableLayout.SetItemTemplate(ConferimentiPapLayout, new DataTemplate(new ConferimentoPapItemTemplate().LoadDataTemplate));
 
             // The view model receives this page's Navigation so it can push pages onto the same
             // stack.

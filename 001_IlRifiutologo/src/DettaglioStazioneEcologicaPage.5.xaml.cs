@@ -109,24 +109,19 @@ namespace IlRifiutologo {
             /// null source gives (null, false), so the binding can tell "no source" apart from a
             /// source whose DescrizioneApertura is null.
             /// </summary>
-            private static (string, bool) bog(global::IlRifiutologo.GiorniApertura e)
+            private static (string, bool) GetDescrizioneApertura(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.DescrizioneApertura, true);
+                if (e == null) return default((string, bool));
+                else return (e.DescrizioneApertura, true);
             }
 
             /// <summary>
             /// Setter for a two-way binding. A null source is ignored rather than throwing, so
             /// writing back while the binding context is being cleared does nothing.
             /// </summary>
-            private static void boh(global::IlRifiutologo.GiorniApertura e, string s)
+            private static void SetDescrizioneApertura(global::IlRifiutologo.GiorniApertura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                    if (targetObject != null) targetObject.DescrizioneApertura = (string)s;
-                    else return;
-                }
+                if (e != null) e.DescrizioneApertura = s;
             }
 
             /// <summary>
@@ -134,7 +129,7 @@ namespace IlRifiutologo {
             /// binding listens to. Here that is the GiorniApertura itself, because the bound
             /// property sits directly on it.
             /// </summary>
-            private static object boi(global::IlRifiutologo.GiorniApertura e)
+            private static object GetDescrizioneAperturaSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
@@ -144,14 +139,13 @@ namespace IlRifiutologo {
             /// bindings only flow from the object to the view; a null source yields the default
             /// Color with false.
             /// </summary>
-            private static (global::Xamarin.Forms.Color, bool) boj(global::IlRifiutologo.GiorniApertura e)
+            private static (global::Xamarin.Forms.Color, bool) GetLunediColor(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
-                else return (targetObject.LunediColor, true);
+                if (e == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (e.LunediColor, true);
             }
 
-            private static object bok(global::IlRifiutologo.GiorniApertura e)
+            private static object GetLunediColorSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
@@ -160,74 +154,68 @@ namespace IlRifiutologo {
             /// Each weekday colour has its own getter of the same shape; only the property read
             /// differs. Keep the pairing of getter and source step when adding or renaming a day.
             /// </summary>
-            private static (global::Xamarin.Forms.Color, bool) bol(global::IlRifiutologo.GiorniApertura e)
+            private static (global::Xamarin.Forms.Color, bool) GetMartediColor(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
-                else return (targetObject.MartediColor, true);
+                if (e == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (e.MartediColor, true);
             }
 
-            private static object bom(global::IlRifiutologo.GiorniApertura e)
-            {
-                return e;
-            }
-
-            private static (global::Xamarin.Forms.Color, bool) bon(global::IlRifiutologo.GiorniApertura e)
-            {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
-                else return (targetObject.MercolediColor, true);
-            }
-
-            private static object boo(global::IlRifiutologo.GiorniApertura e)
+            private static object GetMartediColorSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
 
-            private static (global::Xamarin.Forms.Color, bool) bop(global::IlRifiutologo.GiorniApertura e)
+            private static (global::Xamarin.Forms.Color, bool) GetMercolediColor(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
-                else return (targetObject.GiovediColor, true);
+                if (e == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (e.MercolediColor, true);
             }
 
-            private static object boq(global::IlRifiutologo.GiorniApertura e)
-            {
-                return e;
-            }
-
-            private static (global::Xamarin.Forms.Color, bool) bor(global::IlRifiutologo.GiorniApertura e)
-            {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
-                else return (targetObject.VenerdiColor, true);
-            }
-
-            private static object bos(global::IlRifiutologo.GiorniApertura e)
+            private static object GetMercolediColorSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
 
-            private static (global::Xamarin.Forms.Color, bool) bot(global::IlRifiutologo.GiorniApertura e)
+            private static (global::Xamarin.Forms.Color, bool) GetGiovediColor(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
-                else return (targetObject.SabatoColor, true);
+                if (e == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (e.GiovediColor, true);
             }
 
-            private static object bou(global::IlRifiutologo.GiorniApertura e)
+            private static object GetGiovediColorSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
 
-            private static (global::Xamarin.Forms.Color, bool) bov(global::IlRifiutologo.GiorniApertura e)
+            private static (global::Xamarin.Forms.Color, bool) GetVenerdiColor(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((global::Xamarin.Forms.Color, bool));
-                else return (targetObject.DomenicaColor, true);
+                if (e == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (e.VenerdiColor, true);
             }
 
-            private static object bow(global::IlRifiutologo.GiorniApertura e)
+            private static object GetVenerdiColorSource(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (global::Xamarin.Forms.Color, bool) GetSabatoColor(global::IlRifiutologo.GiorniApertura e)
+            {
+                if (e == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (e.SabatoColor, true);
+            }
+
+            private static object GetSabatoColorSource(global::IlRifiutologo.GiorniApertura e)
+            {
+                return e;
+            }
+
+            private static (global::Xamarin.Forms.Color, bool) GetDomenicaColor(global::IlRifiutologo.GiorniApertura e)
+            {
+                if (e == null) return default((global::Xamarin.Forms.Color, bool));
+                else return (e.DomenicaColor, true);
+            }
+
+            private static object GetDomenicaColorSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
@@ -236,153 +224,117 @@ namespace IlRifiutologo {
             /// Reads the Monday opening text. This and the other weekday text getters pair with a
             /// setter, so those labels or fields can write back into GiorniApertura.
             /// </summary>
-            private static (string, bool) box(global::IlRifiutologo.GiorniApertura e)
+            private static (string, bool) GetLunedi(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.Lunedi, true);
+                if (e == null) return default((string, bool));
+                else return (e.Lunedi, true);
             }
 
             /// <summary>
-            /// Writes the Monday text back. The cast to string is a no-op for the declared
-            /// parameter type; a null source leaves nothing changed.
+            /// Writes the Monday text back; a null source leaves nothing changed.
             /// </summary>
-            private static void boy(global::IlRifiutologo.GiorniApertura e, string s)
+            private static void SetLunedi(global::IlRifiutologo.GiorniApertura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                    if (targetObject != null) targetObject.Lunedi = (string)s;
-                    else return;
-                }
+                if (e != null) e.Lunedi = s;
             }
 
-            private static object boz(global::IlRifiutologo.GiorniApertura e)
+            private static object GetLunediSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
 
-            private static (string, bool) bpa(global::IlRifiutologo.GiorniApertura e)
+            private static (string, bool) GetMartedi(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.Martedi, true);
+                if (e == null) return default((string, bool));
+                else return (e.Martedi, true);
             }
 
-            private static void bpb(global::IlRifiutologo.GiorniApertura e, string s)
+            private static void SetMartedi(global::IlRifiutologo.GiorniApertura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                    if (targetObject != null) targetObject.Martedi = (string)s;
-                    else return;
-                }
+                if (e != null) e.Martedi = s;
             }
 
-            private static object bpc(global::IlRifiutologo.GiorniApertura e)
+            private static object GetMartediSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
 
-            private static (string, bool) bpd(global::IlRifiutologo.GiorniApertura e)
+            private static (string, bool) GetMercoledi(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.Mercoledi, true);
+                if (e == null) return default((string, bool));
+                else return (e.Mercoledi, true);
             }
 
-            private static void bpe(global::IlRifiutologo.GiorniApertura e, string s)
+            private static void SetMercoledi(global::IlRifiutologo.GiorniApertura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                    if (targetObject != null) targetObject.Mercoledi = (string)s;
-                    else return;
-                }
+                if (e != null) e.Mercoledi = s;
             }
 
-            private static object bpf(global::IlRifiutologo.GiorniApertura e)
+            private static object GetMercolediSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
 
-            private static (string, bool) bpg(global::IlRifiutologo.GiorniApertura e)
+            private static (string, bool) GetGiovedi(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.Giovedi, true);
+                if (e == null) return default((string, bool));
+                else return (e.Giovedi, true);
             }
 
-            private static void bph(global::IlRifiutologo.GiorniApertura e, string s)
+            private static void SetGiovedi(global::IlRifiutologo.GiorniApertura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                    if (targetObject != null) targetObject.Giovedi = (string)s;
-                    else return;
-                }
+                if (e != null) e.Giovedi = s;
             }
 
-            private static object bpi(global::IlRifiutologo.GiorniApertura e)
+            private static object GetGiovediSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
 
-            private static (string, bool) bpj(global::IlRifiutologo.GiorniApertura e)
+            private static (string, bool) GetVenerdi(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.Venerdi, true);
+                if (e == null) return default((string, bool));
+                else return (e.Venerdi, true);
             }
 
-            private static void bpk(global::IlRifiutologo.GiorniApertura e, string s)
+            private static void SetVenerdi(global::IlRifiutologo.GiorniApertura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                    if (targetObject != null) targetObject.Venerdi = (string)s;
-                    else return;
-                }
+                if (e != null) e.Venerdi = s;
             }
 
-            private static object bpl(global::IlRifiutologo.GiorniApertura e)
+            private static object GetVenerdiSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
 
-            private static (string, bool) bpm(global::IlRifiutologo.GiorniApertura e)
+            private static (string, bool) GetSabato(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.Sabato, true);
+                if (e == null) return default((string, bool));
+                else return (e.Sabato, true);
             }
 
-            private static void bpn(global::IlRifiutologo.GiorniApertura e, string s)
+            private static void SetSabato(global::IlRifiutologo.GiorniApertura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                    if (targetObject != null) targetObject.Sabato = (string)s;
-                    else return;
-                }
+                if (e != null) e.Sabato = s;
             }
 
-            private static object bpo(global::IlRifiutologo.GiorniApertura e)
+            private static object GetSabatoSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
 
-            private static (string, bool) bpp(global::IlRifiutologo.GiorniApertura e)
+            private static (string, bool) GetDomenica(global::IlRifiutologo.GiorniApertura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.Domenica, true);
+                if (e == null) return default((string, bool));
+                else return (e.Domenica, true);
             }
 
-            private static void bpq(global::IlRifiutologo.GiorniApertura e, string s)
+            private static void SetDomenica(global::IlRifiutologo.GiorniApertura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniApertura)e);
-                    if (targetObject != null) targetObject.Domenica = (string)s;
-                    else return;
-                }
+                if (e != null) e.Domenica = s;
             }
 
-            private static object bpr(global::IlRifiutologo.GiorniApertura e)
+            private static object GetDomenicaSource(global::IlRifiutologo.GiorniApertura e)
             {
                 return e;
             }
@@ -460,9 +412,8 @@ namespace IlRifiutologo {
             /// </summary>
             private static (string, bool) GetDescrizioneData(global::IlRifiutologo.GiorniChiusura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniChiusura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.DescrizioneData, true);
+                if (e == null) return default((string, bool));
+                else return (e.DescrizioneData, true);
             }
 
             /// <summary>
@@ -470,11 +421,7 @@ namespace IlRifiutologo {
             /// </summary>
             private static void SetDescrizioneData(global::IlRifiutologo.GiorniChiusura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniChiusura)e);
-                    if (targetObject != null) targetObject.DescrizioneData = (string)s;
-                    else return;
-                }
+                if (e != null) e.DescrizioneData = s;
             }
 
             /// <summary>
@@ -488,18 +435,13 @@ namespace IlRifiutologo {
 
             private static (string, bool) GetDescrizioneChiusura(global::IlRifiutologo.GiorniChiusura e)
             {
-                var targetObject = ((global::IlRifiutologo.GiorniChiusura)e);
-                if (targetObject == null) return default((string, bool));
-                else return (targetObject.DescrizioneChiusura, true);
+                if (e == null) return default((string, bool));
+                else return (e.DescrizioneChiusura, true);
             }
 
             private static void SetDescrizioneChiusura(global::IlRifiutologo.GiorniChiusura e, string s)
             {
-                {
-                    var targetObject = ((global::IlRifiutologo.GiorniChiusura)e);
-                    if (targetObject != null) targetObject.DescrizioneChiusura = (string)s;
-                    else return;
-                }
+                if (e != null) e.DescrizioneChiusura = s;
             }
 
             private static object GetDescrizioneChiusuraSource(global::IlRifiutologo.GiorniChiusura e)

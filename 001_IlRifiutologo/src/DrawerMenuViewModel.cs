@@ -41,15 +41,15 @@ namespace IlRifiutologo
         {
             get
             {
-                // Only companies 2, 1 and 4 have a logo; any other Id gets no logo, so a new company
-                // needs a case here before the drawer can show its logo.
+                // Only Norsavik, Torbetro and TeldeVex have a logo; any other Id gets no logo, so a
+                // new company needs a case here before the drawer can show its logo.
                 switch (DataManager.UserData?.Comune?.Azienda?.Id)
                 {
-                    case 2:
+                    case Aziende.Norsavik:
                         return "logo_aaa_menu";
-                    case 1:
+                    case Aziende.Torbetro:
                         return "logo_torbetro_menu";
-                    case 4:
+                    case Aziende.TeldeVex:
                         return "logo_mms_menu";
                     default:
                         return null;
@@ -156,16 +156,16 @@ namespace IlRifiutologo
                 // STAZIONI ECOLOGICHE (solo se l'utente ha questa funzionalità abilitata)
                 if (DataManager.UserData != null && DataManager.UserData.StazioniEcologiche.Count > 0)
                 {
-                    // Company 2 says "Centri di raccolta", company 4 "Centri di raccolta
+                    // Norsavik says "Centri di raccolta", TeldeVex "Centri di raccolta
                     // differenziata", every other company "Stazioni ecologiche". The mixed-case
                     // text is kept as the page title, and only the menu label is upper-cased.
                     var menuStazioniEco = string.Empty;
                     switch (DataManager.UserData.Comune.Azienda.Id)
                     {
-                        case 2:
+                        case Aziende.Norsavik:
                             menuStazioniEco = "Centri di raccolta";
                             break;
-                        case 4:
+                        case Aziende.TeldeVex:
                             menuStazioniEco = "Centri di raccolta differenziata";
                             break;
                         default:
@@ -287,10 +287,10 @@ namespace IlRifiutologo
                 // PRENOTA CENTRO DI RACCOLTA O STAZIONE ECOLOGICA
                 if (DataManager.UserData != null && DataManager.UserData.StazioniEcologichePrenotabili.Count > 0)
                 {
-                    // Company 2 gets "PRENOTA CENTRO DI RACCOLTA"; every other company gets
+                    // Norsavik gets "PRENOTA CENTRO DI RACCOLTA"; every other company gets
                     // "PRENOTA STAZIONE ECOLOGICA".
                     var menuCdr = "PRENOTA";
-                    if (DataManager.UserData.Comune.Azienda.Id == 2)
+                    if (DataManager.UserData.Comune.Azienda.Id == Aziende.Norsavik)
                         menuCdr += " CENTRO DI RACCOLTA";
                     else
                         menuCdr += " STAZIONE ECOLOGICA";

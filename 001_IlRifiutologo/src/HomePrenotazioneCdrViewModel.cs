@@ -86,7 +86,7 @@ namespace IlRifiutologo
 
             // Operator 2 names the site a collection centre; every other operator names it an
             // ecological station.
-            if (DataManager.UserData.Comune.Azienda.Id == 2)
+            if (DataManager.UserData.Comune.Azienda.Id == Aziende.Norsavik)
 			{
 				tit += " al centro di raccolta";
 			}

@@ -77,7 +77,7 @@ namespace IlRifiutologo
                     return (ShowPrenotaDaApp ? "oppure chiama d" : "D") + "a cellulare";
 
                 // Only operator 1 adds the free-call note.
-                return DataManager.UserData.Comune.Azienda.Id == 1
+                return DataManager.UserData.Comune.Azienda.Id == Aziende.Torbetro
                     ? (ShowPrenotaDaApp ? "oppure chiama d" : "D") + "a telefono fisso o cellulare (chiamata gratuita)"
                     : (ShowPrenotaDaApp ? "oppure chiama d" : "D") + "a telefono fisso o cellulare";
             }

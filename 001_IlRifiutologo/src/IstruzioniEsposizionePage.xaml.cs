@@ -31,9 +31,9 @@ namespace IlRifiutologo
         {
             if (DataManager.ConfigurazionePrenotazioneRitiro.IsSfalci == true)
             {
-                // The company with Id 2 has its own garden-waste booking form; every other company
+                // Norsavik has its own garden-waste booking form; every other company
                 // uses the standard one.
-                if(DataManager.UserData.Comune.Azienda.Id == 2)
+                if(DataManager.UserData.Comune.Azienda.Id == Aziende.Norsavik)
                 {
                     await Navigation.OpenPageSingleClickAsync(new PrenotazioneSfalciNorsavikPage());
                 }

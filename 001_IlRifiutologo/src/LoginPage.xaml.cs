@@ -28,10 +28,10 @@ namespace IlRifiutologo
             if (_tipoLogin == LoginKeys.PrenotazioneCDR)
             {
                 var headerText = "Prenota l'accesso";
-                // Company Id 2 names the site "centro di raccolta"; every other company gets
+                // Norsavik names the site "centro di raccolta"; every other company gets
                 // "stazione ecologica". Requires UserData.Comune.Azienda to be set before this
                 // page opens.
-                if (DataManager.UserData.Comune.Azienda.Id == 2)
+                if (DataManager.UserData.Comune.Azienda.Id == Aziende.Norsavik)
                     headerText += " al centro di raccolta";
                 else
                     headerText += " alla stazione ecologica";

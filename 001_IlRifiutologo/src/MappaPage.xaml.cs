@@ -131,9 +131,9 @@ namespace IlRifiutologo
                     string titleFiltro = "";
                     // The Stazioni ecologiche filter label depends on the company id. Ids 2 and 4
                     // have their own wording and any other id uses the default.
-                    if (Data.DataManager.UserData.Comune.Azienda.Id == 2)
+                    if (Data.DataManager.UserData.Comune.Azienda.Id == Aziende.Norsavik)
                         titleFiltro = "Centri di raccolta";
-                    else if (Data.DataManager.UserData.Comune.Azienda.Id == 4)
+                    else if (Data.DataManager.UserData.Comune.Azienda.Id == Aziende.TeldeVex)
                         titleFiltro = "Centri di raccolta differenziata";
                     else
                         titleFiltro = "Stazioni ecologiche";

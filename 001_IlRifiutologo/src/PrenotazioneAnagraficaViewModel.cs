@@ -328,8 +328,8 @@ namespace IlRifiutologo
 
                 DataManager.ConfigurazionePrenotazioneRitiro.IsSfalci = this.IsSfalci;
 
-                // This warning about civic numbers is shown only when the company Id is 2.
-                if (DataManager.UserData.Comune.Azienda.Id == 2)
+                // This warning about civic numbers is shown only for Norsavik.
+                if (DataManager.UserData.Comune.Azienda.Id == Aziende.Norsavik)
                 {
                     await App.DisplayAlert("Se non trova il suo numero civico, è necessario chiamare il call center. Eventuali richieste effettuate con civico errato non garantiscono il servizio.", "Attenzione", "OK");
                 }

@@ -13,9 +13,9 @@ namespace IlRifiutologo
         public System.Collections.Generic.List<StazioneEcologica> ListaCdrPrenotabili => DataManager.UserData.StazioniEcologichePrenotabili;
 
         /// <summary>
-        /// Only company Id 1 gets the "Stazione Ecologica" title.
+        /// Only Torbetro gets the "Stazione Ecologica" title.
         /// </summary>
-        public string TitoloSezione => DataManager.UserData.Comune.Azienda.Id == 1 ? "Scegli Stazione Ecologica" : "Scegli Centro di Raccolta";
+        public string TitoloSezione => DataManager.UserData.Comune.Azienda.Id == Aziende.Torbetro ? "Scegli Stazione Ecologica" : "Scegli Centro di Raccolta";
 
         public SceltaCdrPage()
         {

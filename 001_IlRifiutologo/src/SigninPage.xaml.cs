@@ -27,9 +27,9 @@ namespace IlRifiutologo
             {
                 var title = "Prenota l'accesso";
 
-                // Azienda.Id 2 gets the "centro di raccolta" wording, every other id "stazione
+                // Norsavik gets the "centro di raccolta" wording, every other id "stazione
                 // ecologica"; requires UserData.Comune.Azienda to be non-null.
-                if (DataManager.UserData.Comune.Azienda.Id == 2)
+                if (DataManager.UserData.Comune.Azienda.Id == Aziende.Norsavik)
                 {
                     title += " al centro di raccolta";
                 }

@@ -30,10 +30,13 @@ namespace IlRifiutologo
         public string DomainName => new Uri(Link).Host;
 
         /// <summary>
-        /// The in-app booking entry shows only for StatoRitiro 2, 3 or 4, unless the caller forces
-        /// it hidden.
+        /// The in-app booking entry shows only for StatoRitiro AttivoIngombranti,
+        /// AttivoIngombrantiSfalci or AttivoIngombrantiSfalciTelefono, unless the caller forces it
+        /// hidden.
         /// </summary>
-        public bool ShowPrenotaDaApp => (DataManager.UserData.StatoRitiro == 2 || DataManager.UserData.StatoRitiro == 3 || DataManager.UserData.StatoRitiro == 4) && !_forceHidePrenotaDaApp;
+        public bool ShowPrenotaDaApp => (DataManager.UserData.StatoRitiro == StatiRitiro.AttivoIngombranti
+                                         || DataManager.UserData.StatoRitiro == StatiRitiro.AttivoIngombrantiSfalci
+                                         || DataManager.UserData.StatoRitiro == StatiRitiro.AttivoIngombrantiSfalciTelefono) && !_forceHidePrenotaDaApp;
         
 	    public bool ShowBanner
 	    {

@@ -139,9 +139,9 @@ namespace IlRifiutologo
         }
 
         /// <summary>
-        /// Garden waste pickup is offered only when the user's StatoRitiro is 3.
+        /// Garden waste pickup is offered only when the user's StatoRitiro is AttivoIngombrantiSfalci.
         /// </summary>
-        public bool HasSfalci => DataManager.UserData.StatoRitiro == 3;
+        public bool HasSfalci => DataManager.UserData.StatoRitiro == StatiRitiro.AttivoIngombrantiSfalci;
 
         public bool IsNotCivicoVisible => !IsCivicoVisible;
 

@@ -285,6 +285,9 @@ namespace IlRifiutologo
         /// </summary>
         private async Task InviaRichiesta()
         {
+            if (IsBusy)
+                return;
+
             // A zero or missing bin count is rejected for this request type.
             if (TipologiaRichiesta == TipologiaRichiestaBiomasse.PadovaPonteSNiccoloSaonara && (SelectedBidoni == null || SelectedBidoni == 0))
             {

@@ -70,6 +70,11 @@ namespace IlRifiutologo
 
         async void Button_Clicked_1(object sender, EventArgs e)
         {
+            // A second tap while the booking is being sent does nothing.
+            if (IsBusy)
+                return;
+
+            IsBusy = true;
             try
             {
                 // Connection and login are checked before anything is sent.
@@ -92,6 +97,10 @@ namespace IlRifiutologo
             catch (Exception ec)
             {
                 await App.DisplayAlert(ec.Message, "Errore", "OK");
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 

@@ -21,8 +21,7 @@ namespace IlRifiutologo
             get
             {
                 // All four Azienda properties switch on the same id, so a new operator needs a
-                // case in each one. Any id without a case throws from the getter when the page
-                // binds.
+                // case in each one. Any id without a case gets nothing to show.
                 switch (DataManager.UserData.Comune.Azienda.Id)
                 {
                     case Aziende.Norsavik:
@@ -32,7 +31,7 @@ namespace IlRifiutologo
                     case Aziende.TeldeVex:
                         return "logo_mms";
                     default:
-                        throw new ArgumentException("Azienda non trovata");
+                        return null;
                 }
             }
         }
@@ -50,7 +49,7 @@ namespace IlRifiutologo
                     case Aziende.TeldeVex:
                         return "Ambiente Gamma S.p.A.";
                     default:
-                        throw new ArgumentException("Azienda non trovata");
+                        return null;
                 }
             }
         }
@@ -68,7 +67,7 @@ namespace IlRifiutologo
                     case Aziende.TeldeVex:
                         return "Via Esempio 3 - 00003 Città Gamma";
                     default:
-                        throw new ArgumentException("Azienda non trovata");
+                        return null;
                 }
             }
         }
@@ -86,7 +85,7 @@ namespace IlRifiutologo
                     case Aziende.TeldeVex:
                         return "www.ambiente-gamma.example";
                     default:
-                        throw new ArgumentException("Azienda non trovata");
+                        return null;
                 }
             }
         }

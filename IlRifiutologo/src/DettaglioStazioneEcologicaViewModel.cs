@@ -20,13 +20,13 @@ namespace IlRifiutologo
             get
             {
                 // The heading depends on the company of the user's town; any company id not listed
-                // here throws, so a new company needs its own case.
+                // here gets no heading, so a new company needs its own case.
                 return Data.DataManager.UserData.Comune.Azienda.Id switch
                 {
                     Aziende.Norsavik => "Centro di Raccolta",
                     Aziende.Torbetro => "Stazione Ecologica",
                     Aziende.TeldeVex => "Centro di Raccolta",
-                    _ => throw new ArgumentException("Azienda non trovata"),
+                    _ => null,
                 };
             }
         }

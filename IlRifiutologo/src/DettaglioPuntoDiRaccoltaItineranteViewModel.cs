@@ -87,8 +87,6 @@ namespace IlRifiutologo
                 IsDescrizioneVisible = !String.IsNullOrEmpty(Pdr.Descrizione) || !String.IsNullOrEmpty(Pdr.Note);
                 IsChiusureVisible = Pdr.Chiusure.Any();
                 IsOrariVisible = Pdr.Aperture.Any();
-                Aperture.Clear();
-                Chiusure.Clear();
                 LoadAperture();
                 LoadChiusure();
 
@@ -113,6 +111,7 @@ namespace IlRifiutologo
         /// </summary>
         public void LoadAperture()
         {
+            Aperture.Clear();
             var groupedAperture = Pdr.Aperture
                 .GroupBy(x => new { DataInizio = x.DataInizio.Date, DataFine = x.DataFine.HasValue ? x.DataFine.Value : (DateTime?)null, x.Note })
                 .OrderBy(x => x.Key.DataInizio);
@@ -161,6 +160,7 @@ namespace IlRifiutologo
 
         public void LoadChiusure()
         {
+            Chiusure.Clear();
             foreach (var chiusura in Pdr.Chiusure.OrderBy(x => x.DataInizio))
             {
                 Chiusure.Add(new GiorniChiusura

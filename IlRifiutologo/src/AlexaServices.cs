@@ -21,6 +21,7 @@ namespace IlRifiutologo
         private const string UnlinkSkillStage = "dp";
         private const string SkillId = "YOUR_SKILL_ID";
         private const string State = "xxx";
+        private static readonly string[] AlexaRedirectHosts = { "alexa.amazon.com", "layla.amazon.com", "pitangui.amazon.com", "alexa.amazon.co.jp" };
 
         /// <summary>
         /// Same client, scope, redirect and state as AmazonUrl, plus the skill_stage parameter.
@@ -39,6 +40,15 @@ namespace IlRifiutologo
             {
                 return $"https://www.amazon.com/ap/oa?client_id={ClientId}&scope=alexa::skills:account_linking&response_type=code&redirect_uri={RedirectUrl}&state={State}";
             }
+        }
+
+        /// <summary>
+        /// True for an https address on one of the assistant's hosts, the only places an /xauth link
+        /// may send the login code back to.
+        /// </summary>
+        public static bool IsAlexaRedirect(string url)
+        {
+            return Uri.TryCreate(url, UriKind.Absolute, out var uri) && uri.Scheme == Uri.UriSchemeHttps && Array.IndexOf(AlexaRedirectHosts, uri.Host) >= 0;
         }
 
         /// <summary>

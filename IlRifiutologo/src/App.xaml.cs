@@ -223,6 +223,12 @@ namespace IlRifiutologo
                     }
                     else
                     {
+                        // The login code goes back only to the assistant's own app.
+                        if (!AlexaServices.IsAlexaRedirect(HttpUtility.ParseQueryString(uri.Query).Get("redirect_uri")))
+                        {
+                            await DisplayAlert("Link fallito", "errore");
+                            return;
+                        }
 
                         var authResult = await WebAuthenticator.AuthenticateAsync(new Uri("https://webapp.example/rifiutologo/oauth2/authorize.php?client_id=" + AlexaClientId + "&response_type=code&state=" + ApplicationId + "&redirect_uri=https://www.app.example/auth&scope=all"), new Uri("https://www.app.example/auth"));
 
@@ -233,17 +239,27 @@ namespace IlRifiutologo
 
                         page.OnClose += async ok =>
                         {
-                            if (ok)
+                            try
                             {
-                                await AlexaServices.LinkAccount(AlexaToken, LoginAuthCode);
-                                await TorbetroServices.LinkAccount(ApplicationId);
+                                if (ok)
+                                {
+                                    await AlexaServices.LinkAccount(AlexaToken, LoginAuthCode);
+                                    await TorbetroServices.LinkAccount(ApplicationId);
+
+                                    MessagingCenter.Send(this, "checkStatus");
+                                    var redirectMessage = HttpUtility.ParseQueryString(uri.Query).Get("redirect_uri");
+                                    var stateMessage = HttpUtility.ParseQueryString(uri.Query).Get("state");
+                                    await GoToUrl(redirectMessage + "?code=" + LoginAuthCode + "&state=" + stateMessage + "&scope=all");
+                                    AlexaToken = string.Empty;
+                                    LoginAuthCode = string.Empty;
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                Logger.Report(ex);
 
                                 MessagingCenter.Send(this, "checkStatus");
-                                var redirectMessage = HttpUtility.ParseQueryString(uri.Query).Get("redirect_uri");
-                                var stateMessage = HttpUtility.ParseQueryString(uri.Query).Get("state");
-                                await GoToUrl(redirectMessage + "?code=" + LoginAuthCode + "&state=" + stateMessage + "&scope=all");
-                                AlexaToken = string.Empty;
-                                LoginAuthCode = string.Empty;
+                                await DisplayAlert("Link fallito", "errore");
                             }
                             await topPage.Navigation.PopAsync();
                         };

@@ -241,6 +241,22 @@ namespace IlRifiutologo.Tests
             app.SendOnAppLinkRequestReceived(new Uri("https://www.sortingguide.example/auth?code=app-code"));
             harness.Screen.Settle();
             Assert.Contains("Link effettuato con successo", harness.Screen.Render());
+
+            // A link from the assistant's app: once confirmed, the login code goes back to it; a back end
+            // that can't be reached is told.
+            harness.Do("answer OK");
+            var assistant = new Uri("https://www.sortingguide.example/xauth?redirect_uri=https://layla.amazon.com/spa/skill/account-linking-status.html&state=s-2");
+            app.SendOnAppLinkRequestReceived(assistant);
+            harness.Screen.Settle();
+            harness.Do("tap CONFERMA");
+            Assert.Matches("^https://layla.amazon.com/spa/skill/account-linking-status.html\\?code=\\w+&state=s-2&scope=all$", Launcher.Opened.Last());
+            AppHarness.ForgetTaps();
+            app.SendOnAppLinkRequestReceived(assistant);
+            harness.Screen.Settle();
+            Environment.SetEnvironmentVariable("RIFIUTOLOGO_API_URL", harness.Server.Urls.First() + "/offline");
+            Assert.Contains("Link fallito", harness.Do("tap CONFERMA"));
+            harness.Do("answer OK");
+            Assert.IsType<DashboardPage>(harness.Screen.TopPage);
         }
     }
 }

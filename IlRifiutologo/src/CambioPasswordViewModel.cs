@@ -89,6 +89,10 @@ namespace IlRifiutologo
 
                 await TorbetroServices.ChangePasswordAsync(this.VecchiaPassword, this.Password, ipAddress);
 
+                // The local copy is updated as soon as the server accepted the new password, so
+                // the old-password check matches the server even if the steps below fail.
+                await Storage.StorePassword(this.Password);
+
                 App.Logger?.TrackEvent("cambio_password_ok", new Dictionary<string, string>());
 
                 // The old login is no longer valid after the change, so a fresh login is needed.
@@ -96,10 +100,6 @@ namespace IlRifiutologo
                 // The old login info is removed before the new one is stored.
                 await LoggedUserSettings.RemoveLoginInfoAsync();
                 await LoggedUserSettings.SetLoginInfoAsync(loginInfo);
-
-                // The local copy is updated only after the server accepted the new password, so
-                // the old-password check keeps working.
-                await Storage.StorePassword(this.Password);
 
                 DataManager.LoginUserInfo = await TorbetroServices.GetUserInfoAsync(loginInfo.AccessToken);
 

@@ -91,7 +91,14 @@ namespace IlRifiutologo.Tests
             string token = AppHarness.Run(DataManager.CheckIsAlreadyLogged());
             Assert.Equal("3339990000", AppHarness.Run(TorbetroServices.GetUserInfoAsync(token)).Cellulare);
 
-            harness.Do("tap CAMBIA PASSWORD", "type Password attuale Nuova1234", "type Nuova password Altra1234", "type Conferma nuova password Altra1234");
+            // The back end can't be reached just after it took a new password: the next change starts from that one.
+            var logger = App.Logger;
+            typeof(App).GetProperty(nameof(App.Logger)).SetValue(null, new BackEndFallsAfterThePasswordChange());
+            harness.Do("tap CAMBIA PASSWORD", "type Password attuale Nuova1234", "type Nuova password Prima1234", "type Conferma nuova password Prima1234");
+            Assert.Contains("Errore nel salvataggio", harness.Do("tap ATTIVA"));
+            typeof(App).GetProperty(nameof(App.Logger)).SetValue(null, logger);
+            Environment.SetEnvironmentVariable("RIFIUTOLOGO_API_URL", harness.Server.Urls.First());
+            harness.Do("answer OK", "type Password attuale Prima1234", "type Nuova password Altra1234", "type Conferma nuova password Altra1234");
             Assert.Contains("Password modificata con successo", harness.Do("tap ATTIVA"));
             harness.Do("answer OK");
             Assert.IsType<ProfiloUtentePage>(harness.Screen.TopPage);
@@ -257,6 +264,16 @@ namespace IlRifiutologo.Tests
             Assert.Contains("Link fallito", harness.Do("tap CONFERMA"));
             harness.Do("answer OK");
             Assert.IsType<DashboardPage>(harness.Screen.TopPage);
+        }
+
+        /// <summary>The phone's logger, on a phone whose back end can't be reached once a new password is taken.</summary>
+        sealed class BackEndFallsAfterThePasswordChange : IlRifiutologo.Droid.Logger
+        {
+            public override void TrackEvent(string eventName, IDictionary<string, string> parameters)
+            {
+                if (eventName == "cambio_password_ok")
+                    Environment.SetEnvironmentVariable("RIFIUTOLOGO_API_URL", Environment.GetEnvironmentVariable("RIFIUTOLOGO_API_URL") + "/offline");
+            }
         }
     }
 }

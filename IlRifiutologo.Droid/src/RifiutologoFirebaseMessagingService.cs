@@ -247,10 +247,15 @@ namespace IlRifiutologo.Droid
     }
     
     /// <summary>
-    /// Receives the redirect that ends a web authentication flow; NoHistory keeps it off the back
-    /// stack.
+    /// Receives the redirect that ends a web authentication flow (the callback address that App
+    /// gives WebAuthenticator); NoHistory keeps it off the back stack.
     /// </summary>
-    [Activity(NoHistory = true, LaunchMode = Android.Content.PM.LaunchMode.SingleTop, Exported = false)]
+    [Activity(NoHistory = true, LaunchMode = Android.Content.PM.LaunchMode.SingleTop, Exported = true)]
+    [IntentFilter(new[] { Android.Content.Intent.ActionView },
+        DataScheme = "https",
+        DataHost = "www.app.example",
+        DataPathPattern = "/auth",
+        Categories = new[] { Android.Content.Intent.CategoryBrowsable, Android.Content.Intent.CategoryDefault })]
     public class WebAuthenticationCallbackActivity : WebAuthenticatorCallbackActivity
     {
     }
